@@ -497,8 +497,8 @@ public class BallController : MonoBehaviour
     /// <returns></returns>
     public Vector2 GetThrowVelocity(float angle) {
         // Force times fixedDeltaTime divided by mass gives the velocity change of one physics
-        // step. Here it is multiplied by mass, which matches only when mass is 1.
-        return new Vector2(throwStrength * Mathf.Cos(angle), throwStrength * Mathf.Sin(angle)) * rigidbody.mass * Time.fixedDeltaTime;
+        // step.
+        return new Vector2(throwStrength * Mathf.Cos(angle), throwStrength * Mathf.Sin(angle)) / rigidbody.mass * Time.fixedDeltaTime;
     }
 
     /// <summary>

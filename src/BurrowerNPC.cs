@@ -26,6 +26,8 @@ public class BurrowerNPC : NPC {
 		Static = true;
 		base.Update ();
 		Static = curStatic;
+		if (state != State.throwing)
+			state = (State)GetState ();
 		if (Static)
 			return;
 		

@@ -39,6 +39,7 @@ public class CameraMgr : MonoBehaviour {
     public void Init() {
         if (init) return;
         init = true;
+        activeBounds = startBounds;
         cover1 = (GameObject)Instantiate(cameraCover);
         cover2 = (GameObject)Instantiate(cameraCover);
         cover1.SetActive(false);
@@ -61,7 +62,7 @@ public class CameraMgr : MonoBehaviour {
         if (followCamera != null) {
             followCamera.target = player;
         }
-        // Expects activeBounds to be already set.
+        // activeBounds starts at startBounds, so a zone is there before any other is entered.
         activeBounds.SetActiveBounds(player);
     }
 
@@ -97,7 +98,7 @@ public class CameraMgr : MonoBehaviour {
             OnCameraChange(player);
         }
 
-        // Expects activeBounds to be set; when no zone holds the player, Update keeps polling.
+        // When no zone holds the player, Update keeps polling.
         if (!activeBounds.IsInUse()) {
             enabled = true;
         } else {

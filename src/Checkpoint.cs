@@ -22,6 +22,7 @@ public class Checkpoint : MonoBehaviour {
             if (!discovered) {
                 SaveMgr.Instance.SetBool(name + "_discovered", true);
                 discovered = true;
+                CheckpointMgr.Instance.GetCheckpoint(name).discovered = true;
                 PageManager.Instance.CollectLog(logNumber);
                 HUDMgr.Instance.OpenMenuToLog(logNumber);
                 CheckpointMgr.Instance.SetLastTouched(this.name);

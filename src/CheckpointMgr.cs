@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Xml;
 
 /// <summary>
-/// A checkpoint entry read from the XML; discovered is loaded once at Awake.
+/// A checkpoint entry read from the XML; discovered is loaded at Awake and set on discovery.
 /// </summary>
 public class CheckpointData {
     public string name;
@@ -94,8 +94,7 @@ public class CheckpointMgr : MonoBehaviour {
     IEnumerator WarpToCheckpointCoroutine(string destinationName) {
         CheckpointData checkpoint = GetCheckpoint(destinationName);
         
-        // Undiscovered entries are checked against the list loaded at Awake, so a checkpoint
-        // discovered this session is rejected here until reload.
+        // Undiscovered checkpoints can't be warped to.
         if (checkpoint == null || !checkpoint.discovered) {
             yield break;
         }

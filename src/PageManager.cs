@@ -115,7 +115,6 @@ public class PageManager : MonoBehaviour {
     /// </summary>
     public void CollectAllPagesAndLogs()
     {
-        // Pages set here are not saved; only the logs are written to SaveMgr by CollectLog.
         foreach(KeyValuePair<string, Book> book in books)
         {
             for(int p = 0; p < book.Value.PageCount(); p++)
@@ -123,6 +122,7 @@ public class PageManager : MonoBehaviour {
                 book.Value.SetPageCollected(p);
             }
         }
+        Save();
 
         for(int d = 0; d < dataLogs.Count; d++)
         {

@@ -39,7 +39,7 @@ public class YetiThrow : MonoBehaviour
 	void Update ()
 	{
 		// canThrow is only set once a boulder has been stored.
-		if(!inCooldown && canThrow && !throwing && baseNPC.GetState() == NPC.NPCState.idle)
+		if(!inCooldown && canThrow && !throwing && baseNPC.GetState() == NPC.NPCState.still)
 		{
 			// Kinematic while held, so gravity and collisions cannot pull the rock off the parent
 			// point.

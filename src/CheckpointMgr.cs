@@ -64,6 +64,13 @@ public class CheckpointMgr : MonoBehaviour {
     public CheckpointData GetLastTouched() {
         return lastTouched;
     }
+
+    /// <summary>
+    /// Every checkpoint from the data file, in file order (the live list)
+    /// </summary>
+    public List<CheckpointData> GetCheckpoints() {
+        return checkpoints;
+    }
     
     public CheckpointData GetCheckpoint(string name) {
         foreach (CheckpointData checkpoint in checkpoints) {

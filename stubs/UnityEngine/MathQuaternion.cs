@@ -39,7 +39,7 @@ namespace UnityEngine {
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
             }
         }
-        static float Wrap(float deg) { deg %= 360f; if (deg < 0) deg += 360f; return deg >= 360f ? 0f : deg; }
+        static float Wrap(float deg) { deg %= 360f; if (deg < 0) deg += 360f; return deg >= 360f ? 0f : deg + 0f; }
 
         public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
         public static float Angle(Quaternion a, Quaternion b) {

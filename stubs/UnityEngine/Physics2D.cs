@@ -206,9 +206,10 @@ namespace UnityEngine {
           if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
           bool trigger = a.isTrigger || b.isTrigger;
           if (trigger ? rbs[i] == null && rbs[j] == null : !Dynamic(rbs[i]) && !Dynamic(rbs[j])) continue;
-          float skin = trigger ? 0f : Skin;
-          bool touch = box[i, 0] < box[j, 2] + skin && box[j, 0] < box[i, 2] + skin
-              && box[i, 1] < box[j, 3] + skin && box[j, 1] < box[i, 3] + skin;
+          float ox = Math.Min(box[i, 2], box[j, 2]) - Math.Max(box[i, 0], box[j, 0]);
+          float oy = Math.Min(box[i, 3], box[j, 3]) - Math.Max(box[i, 1], box[j, 1]);
+          // Solids touch within the skin, but a mere corner touch (a seam between tiles) is no contact.
+          bool touch = trigger ? ox > 0f && oy > 0f : ox > -Skin && oy > -Skin && Math.Max(ox, oy) > Skin;
           if (touch) now[Key(a, b, trigger)] = new Pair { a = a, b = b, trigger = trigger };
         }
       }

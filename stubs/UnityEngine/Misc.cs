@@ -1,0 +1,106 @@
+// Stand-in for the Unity engine's Debug (to standard error), Gizmos (draw nothing), Application, script attributes and KeyCode.
+using System;
+
+namespace UnityEngine {
+  public static class Debug {
+    public static void Log(object message) { Console.Error.WriteLine(message); }
+    public static void Log(object message, Object context) { Log(message); }
+    public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
+    public static void LogWarning(object message, Object context) { LogWarning(message); }
+    public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
+    public static void LogError(object message, Object context) { LogError(message); }
+    public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
+    public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+    public static void DrawLine(Vector3 start, Vector3 end) { }
+    public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+    public static void DrawRay(Vector3 start, Vector3 dir) { }
+    public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+  }
+
+  public static class Gizmos {
+    public static Color color { get; set; } = Color.white;
+    public static void DrawLine(Vector3 from, Vector3 to) { }
+    public static void DrawRay(Vector3 from, Vector3 direction) { }
+    public static void DrawSphere(Vector3 center, float radius) { }
+    public static void DrawWireSphere(Vector3 center, float radius) { }
+    public static void DrawCube(Vector3 center, Vector3 size) { }
+    public static void DrawWireCube(Vector3 center, Vector3 size) { }
+  }
+
+  public static class Application {
+    public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
+    public static bool isPlaying { get { return true; } }
+    public static bool isEditor { get { return false; } }
+    /// <summary>Sends OnApplicationQuit to every script (the host keeps running).</summary>
+    public static void Quit() { EngineHost.Quit(); }
+  }
+
+  [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+  [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+  [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+  [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+  [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+  public sealed class ContextMenu : Attribute {
+    public readonly string menuItem;
+    public ContextMenu(string itemName) { menuItem = itemName; }
+  }
+  [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+  public sealed class RequireComponent : Attribute {
+    public Type m_Type0, m_Type1, m_Type2;
+    public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+    public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+    public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) {
+      m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3;
+    }
+  }
+  [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+  public class PropertyAttribute : Attribute { }
+  public sealed class HeaderAttribute : PropertyAttribute {
+    public readonly string header;
+    public HeaderAttribute(string header) { this.header = header; }
+  }
+  public sealed class RangeAttribute : PropertyAttribute {
+    public readonly float min, max;
+    public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+  }
+  public sealed class TooltipAttribute : PropertyAttribute {
+    public readonly string tooltip;
+    public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+  }
+  public sealed class TextAreaAttribute : PropertyAttribute {
+    public readonly int minLines, maxLines;
+    public TextAreaAttribute() : this(3, 3) { }
+    public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
+  }
+  public sealed class MultilineAttribute : PropertyAttribute {
+    public readonly int lines;
+    public MultilineAttribute() : this(3) { }
+    public MultilineAttribute(int lines) { this.lines = lines; }
+  }
+
+  public enum KeyCode {
+    None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32, Exclaim = 33,
+    DoubleQuote = 34, Hash = 35, Dollar = 36, Percent = 37, Ampersand = 38, Quote = 39, LeftParen = 40,
+    RightParen = 41, Asterisk = 42, Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47, Alpha0 = 48,
+    Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56,
+    Alpha9 = 57, Colon = 58, Semicolon = 59, Less = 60, Equals = 61, Greater = 62, Question = 63, At = 64,
+    LeftBracket = 91, Backslash = 92, RightBracket = 93, Caret = 94, Underscore = 95, BackQuote = 96, A = 97, B = 98,
+    C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109, N = 110,
+    O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
+    LeftCurlyBracket = 123, Pipe = 124, RightCurlyBracket = 125, Tilde = 126, Delete = 127, Keypad0 = 256,
+    Keypad1 = 257, Keypad2 = 258, Keypad3 = 259, Keypad4 = 260, Keypad5 = 261, Keypad6 = 262, Keypad7 = 263,
+    Keypad8 = 264, Keypad9 = 265, KeypadPeriod = 266, KeypadDivide = 267, KeypadMultiply = 268, KeypadMinus = 269,
+    KeypadPlus = 270, KeypadEnter = 271, KeypadEquals = 272, UpArrow = 273, DownArrow = 274, RightArrow = 275,
+    LeftArrow = 276, Insert = 277, Home = 278, End = 279, PageUp = 280, PageDown = 281, F1 = 282, F2 = 283, F3 = 284,
+    F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293, F13 = 294, F14 = 295,
+    F15 = 296, Numlock = 300, CapsLock = 301, ScrollLock = 302, RightShift = 303, LeftShift = 304, RightControl = 305,
+    LeftControl = 306, RightAlt = 307, LeftAlt = 308, RightCommand = 309, RightApple = 309, LeftCommand = 310,
+    LeftApple = 310, LeftWindows = 311, RightWindows = 312, AltGr = 313, Help = 315, Print = 316, SysReq = 317,
+    Break = 318, Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325, Mouse3 = 326, Mouse4 = 327, Mouse5 = 328,
+    Mouse6 = 329, JoystickButton0 = 330, JoystickButton1 = 331, JoystickButton2 = 332, JoystickButton3 = 333,
+    JoystickButton4 = 334, JoystickButton5 = 335, JoystickButton6 = 336, JoystickButton7 = 337, JoystickButton8 = 338,
+    JoystickButton9 = 339, JoystickButton10 = 340, JoystickButton11 = 341, JoystickButton12 = 342,
+    JoystickButton13 = 343, JoystickButton14 = 344, JoystickButton15 = 345, JoystickButton16 = 346,
+    JoystickButton17 = 347, JoystickButton18 = 348, JoystickButton19 = 349,
+  }
+}

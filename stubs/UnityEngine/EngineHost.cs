@@ -1,5 +1,6 @@
 // Stand-in for the Unity player loop: a plain host that builds scenes, steps frames (life cycle, fixed step, coroutines, destroys), Time and Input.
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +49,7 @@ namespace UnityEngine {
       FrameTime = 0.02f;
       Time.ResetClock();
       Physics2D.ResetAll();
+      InControl.InputManager.Reset();
     }
 
     public static void RegisterScene(string name, Action build) { builders[name] = build; }
@@ -106,7 +108,7 @@ namespace UnityEngine {
 
       foreach (AsyncOperation op in pendingOps.ToArray()) {
         pendingOps.Remove(op);
-        op.work();
+        try { op.work(); } catch (Exception e) { Report(e); }
         op.Finish();
       }
 
@@ -139,8 +141,11 @@ namespace UnityEngine {
       foreach (MonoBehaviour mb in behaviours.ToArray()) if (mb.onState && !mb.started && !mb.m_Destroyed) mb.DoStart();
     }
 
+    /// <summary>The project's Script Execution Order setting: a script type's number (default 0); lower runs first.</summary>
+    public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
+
     static void Dispatch(string message) {
-      foreach (MonoBehaviour mb in behaviours.ToArray()) if (mb.onState && mb.started && !mb.m_Destroyed) mb.CallMessage(message, null);
+      foreach (MonoBehaviour mb in behaviours.OrderBy(b => ExecutionOrder.TryGetValue(b.GetType(), out int o) ? o : 0).ToArray()) if (mb.onState && mb.started && !mb.m_Destroyed) mb.CallMessage(message, null);
     }
 
     static void ResumeCoroutines() {

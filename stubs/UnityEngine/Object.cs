@@ -46,9 +46,7 @@ namespace UnityEngine {
         if (!go || !go.activeInHierarchy) continue;
         if (type.IsAssignableFrom(typeof(GameObject))) res.Add(go);
         foreach (Component c in go.components) {
-          if (!type.IsInstanceOfType(c)) continue;
-          if (c is Behaviour b && !b.enabled) continue;
-          res.Add(c);
+          if (type.IsInstanceOfType(c) && !c.m_Destroyed) res.Add(c);
         }
       }
       return res.ToArray();

@@ -36,6 +36,20 @@ static class World
         Hold(1);
     }
 
+    /// <summary>Builds an extra scene of the test's own objects (they get their fields before Awake).</summary>
+    public static void Load(string name, Action build)
+    {
+        EngineHost.RegisterScene(name, build);
+        EngineHost.LoadScene(name);
+    }
+
+    public static GameObject Make(string name, float x, float y, params Type[] components)
+    {
+        GameObject go = new GameObject(name, components);
+        go.transform.position = new Vector3(x, y, 0);
+        return go;
+    }
+
     public static T Find<T>(string name) where T : Component
     {
         return GameObject.Find(name).GetComponent<T>();

@@ -24,6 +24,10 @@ public class Ball : MonoBehaviour {
         body = GetComponent<Rigidbody2D>();
     }
 
+    void Start() {
+        SetIndependent(independent);
+    }
+
     public bool IsAiming() {
         return aiming;
     }
@@ -69,8 +73,12 @@ public class Ball : MonoBehaviour {
         return independent;
     }
 
+    /// <summary>
+    /// BallController drives the ball only while the head rides it; a lone ball just rolls on
+    /// </summary>
     public void SetIndependent(bool b) {
         independent = b;
+        controller.enabled = !b;
     }
 
     /// <summary>

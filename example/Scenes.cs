@@ -102,7 +102,9 @@ public static class Scenes {
         head.layer = PLAYER_LAYER;
         // HeadController applies its own gravity; the body adds none.
         head.GetComponent<Rigidbody2D>().gravityScale = 0;
-        head.GetComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
+        // BrainAnimator turns the head with an x scale of +-1.7; the box stays 0.8 wide in the world.
+        head.transform.localScale = new Vector3(1.7f, 1, 1);
+        head.GetComponent<BoxCollider2D>().size = new Vector2(0.8f / 1.7f, 0.8f);
         HeadController control = head.GetComponent<HeadController>();
         control.hoverParticles = Child("HoverParticles", head, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         control.groundCheck = new Vector2(0, -0.5f);

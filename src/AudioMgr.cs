@@ -21,10 +21,8 @@ public class AudioMgr : MonoBehaviour {
     }
 
     public void PlaySfx(Sfx sfx) {
-        int index = (int)sfx;
-        if (clips == null || index < 0 || index >= clips.Length || clips[index] == null) {
-            return;
+        if (clips[(int)sfx] != null) {
+            source.PlayOneShot(clips[(int)sfx]);
         }
-        source.PlayOneShot(clips[index]);
     }
 }

@@ -29,7 +29,7 @@ public class BallRotation : MonoBehaviour {
 
     void Touch(Collision2D collision) {
         // The head is no surface to roll on.
-        if (collision.contacts.Length == 0 || Utl.IsPlayer(collision.gameObject)) {
+        if (Utl.IsPlayer(collision.gameObject)) {
             return;
         }
         normal = collision.contacts[0].normal;

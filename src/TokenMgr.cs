@@ -29,7 +29,7 @@ public class TokenMgr : MonoBehaviour {
     /// </summary>
     public string GetText(string token) {
         string text;
-        if (token != null && texts.TryGetValue(token, out text)) {
+        if (texts.TryGetValue(token, out text)) {
             return text;
         }
         return string.Empty;

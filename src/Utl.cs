@@ -99,9 +99,6 @@ public static class Utl {
     /// there overlaps the layer mask, else maxTime
     /// </summary>
     public static float DetermineCollisionTime(Vector2 pos, Vector2 vel, float gravityY, float maxTime, float step, float radius, int layerMask) {
-        if (step <= 0) {
-            return maxTime;
-        }
         // A small margin keeps the last step when maxTime is a multiple of step.
         int steps = (int)Math.Floor(maxTime / step + 1e-4);
         for (int i = 1; i <= steps; i++) {

@@ -53,16 +53,8 @@ namespace UnityEngine {
     }
 
     /// <summary>Whether a contact (collision or trigger) of the last physics step touches a collider on the layers.</summary>
-    public bool IsTouchingLayers() {
-      return IsTouchingLayers(Physics2D.AllLayers);
-    }
-
     public bool IsTouchingLayers(int layerMask) {
       return Physics2D.Touching(this, null, layerMask);
-    }
-
-    public bool IsTouching(Collider2D other) {
-      return Physics2D.Touching(this, other, Physics2D.AllLayers);
     }
 
     internal override void OnAttached() {
@@ -109,12 +101,6 @@ namespace UnityEngine {
         for (int i = 0; i < n.Length; i++) n[i] = i < paths.Length ? paths[i] : new Vector2[0];
         paths = n;
       }
-    }
-
-    /// <summary>The first path's points.</summary>
-    public Vector2[] points {
-      get { return paths.Length > 0 ? (Vector2[])paths[0].Clone() : new Vector2[0]; }
-      set { pathCount = 1; SetPath(0, value); }
     }
 
     public Vector2[] GetPath(int index) {

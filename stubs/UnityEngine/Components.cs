@@ -1,27 +1,22 @@
 // Stand-in for the Unity engine's built-in components and assets (Camera, renderers, Mesh, Animator, ParticleSystem, audio): they hold their state for a reader.
 using System;
 using System.Collections.Generic;
-using System.Text;
 
 namespace UnityEngine {
   public class Sprite : Object { }
   public class Font : Object { }
-  public class Material : Object { public Color color = Color.white; }
   public class RuntimeAnimatorController : Object { }
   public class AudioClip : Object { }
 
   public class TextAsset : Object {
     readonly string m_Text;
-    public TextAsset() : this("") { }
     public TextAsset(string text) { m_Text = text ?? ""; }
     public string text { get { return m_Text; } }
-    public byte[] bytes { get { return Encoding.UTF8.GetBytes(m_Text); } }
     public override string ToString() { return m_Text; }
   }
 
   public class Camera : Behaviour {
     public float orthographicSize = 5f;
-    public bool orthographic = true;
     public float aspect = 16f / 9f;
 
     /// <summary>The enabled camera on an active object tagged MainCamera, else the first enabled one.</summary>
@@ -42,20 +37,15 @@ namespace UnityEngine {
 
   public class Renderer : Component {
     public bool enabled = true;
-    public Material material;
-    public Material sharedMaterial { get { return material; } set { material = value; } }
-    public int sortingOrder;
   }
   public class SpriteRenderer : Renderer {
     public Sprite sprite;
     public Color color = Color.white;
-    public bool flipX, flipY;
   }
   public class MeshRenderer : Renderer { }
 
   public class MeshFilter : Component {
     public Mesh mesh;
-    public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
   }
 
   public class Mesh : Object {
@@ -87,16 +77,6 @@ namespace UnityEngine {
       foreach (Vector3 v in m_Vertices) b.Encapsulate(v);
       bounds = b;
     }
-    public void RecalculateNormals() {
-      Vector3[] n = new Vector3[m_Vertices.Length];
-      for (int i = 0; i + 2 < m_Triangles.Length; i += 3) {
-        int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-        Vector3 f = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-        n[a] += f; n[b] += f; n[c] += f;
-      }
-      for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-      m_Normals = n;
-    }
   }
 
   /// <summary>Records what scripts ask of it: the last clip played, its normalized time, parameters and triggers.</summary>
@@ -109,11 +89,9 @@ namespace UnityEngine {
     public string CurrentClip { get; private set; }
     public float NormalizedTime { get; private set; }
     public int PlayCount { get; private set; }
-    public IReadOnlyDictionary<string, object> Parameters { get { return m_Parameters; } }
     public IReadOnlyCollection<string> Triggers { get { return m_Triggers; } }
 
     public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-    public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
     public void Play(string stateName, int layer, float normalizedTime) {
       if (stateName != CurrentClip || !float.IsNegativeInfinity(normalizedTime)) {
         NormalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
@@ -122,13 +100,8 @@ namespace UnityEngine {
       PlayCount++;
     }
     public void SetTrigger(string name) { m_Triggers.Add(name); }
-    public void ResetTrigger(string name) { m_Triggers.Remove(name); }
-    public void SetBool(string name, bool value) { m_Parameters[name] = value; }
     public void SetInteger(string name, int value) { m_Parameters[name] = value; }
-    public void SetFloat(string name, float value) { m_Parameters[name] = value; }
-    public bool GetBool(string name) { return m_Parameters.TryGetValue(name, out object v) && v is bool b && b; }
     public int GetInteger(string name) { return m_Parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
-    public float GetFloat(string name) { return m_Parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
   }
 
   public class ParticleSystem : Component {
@@ -136,7 +109,6 @@ namespace UnityEngine {
     bool m_Emission = true;
 
     public bool isPlaying { get { return m_Playing; } }
-    public bool isStopped { get { return !m_Playing; } }
     public float time { get; set; }
     public EmissionModule emission { get { return new EmissionModule(this); } }
 
@@ -144,9 +116,6 @@ namespace UnityEngine {
     public void Play(bool withChildren) { m_Playing = true; if (withChildren) ForChildren(p => p.Play(false)); }
     public void Stop() { Stop(true); }
     public void Stop(bool withChildren) { m_Playing = false; if (withChildren) ForChildren(p => p.Stop(false)); }
-    public void Clear() { }
-    public void Simulate(float t) { Simulate(t, true, true); }
-    public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
     /// <summary>Fast-forwards by t seconds and leaves the system paused (not playing), as in Unity.</summary>
     public void Simulate(float t, bool withChildren, bool restart) {
       time = restart ? t : time + t;
@@ -169,8 +138,6 @@ namespace UnityEngine {
     [NonSerialized] bool m_Playing;
     [NonSerialized] readonly List<AudioClip> m_OneShots = new List<AudioClip>();
     public AudioClip clip;
-    public float volume = 1f;
-    public bool loop;
 
     /// <summary>True from Play until Stop (no audio is rendered, so clips never end on their own).</summary>
     public bool isPlaying { get { return m_Playing; } }
@@ -180,6 +147,5 @@ namespace UnityEngine {
     public void Play() { m_Playing = true; PlayCount++; }
     public void Stop() { m_Playing = false; }
     public void PlayOneShot(AudioClip clip) { m_OneShots.Add(clip); }
-    public void PlayOneShot(AudioClip clip, float volumeScale) { m_OneShots.Add(clip); }
   }
 }

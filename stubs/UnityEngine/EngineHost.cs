@@ -200,11 +200,6 @@ namespace UnityEngine {
       go.owner = building ?? (scenes.Count > 0 ? scenes[0] : null);
     }
 
-    internal static Scene SceneOf(GameObject go) {
-      SceneRec rec = go.transform.root.gameObject.owner;
-      return rec == null ? default(Scene) : new Scene(rec);
-    }
-
     /// <summary>Wakes freshly attached components now, or when the scene being built is done.</summary>
     internal static void Wake(List<Component> fresh) {
       if (building != null) { buildPending.AddRange(fresh); return; }
@@ -282,12 +277,7 @@ namespace UnityEngine {
       set { if (value < 0) throw new ArgumentException("Time.timeScale can't be negative"); scale = value; }
     }
     public static int frameCount { get; private set; }
-    public static float time { get { return (float)timeAsDouble; } }
     public static double timeAsDouble { get { return inFixed ? m_FixedTime : m_Time; } }
-    public static float fixedTime { get { return (float)m_FixedTime; } }
-    public static float unscaledTime { get { return (float)m_Unscaled; } }
-    public static float realtimeSinceStartup { get { return (float)m_Unscaled; } }
-    public static bool inFixedTimeStep { get { return inFixed; } }
 
     internal static void ResetClock() {
       m_Time = m_FixedTime = m_Unscaled = 0;

@@ -13,21 +13,12 @@ namespace UnityEngine {
     public Transform transform { get { return m_GameObject is null ? null : m_GameObject.transform; } }
     public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
     public override string name { get { return m_GameObject is null ? base.name : m_GameObject.name; } set { gameObject.name = value; } }
-    public bool CompareTag(string tag) { return gameObject.tag == tag; }
 
     public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-    public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-    public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
     public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(false); }
-    public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
-    public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(false); }
     public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-    public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
 
     public void SendMessage(string methodName) { gameObject.SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-    public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-    public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, null, options); }
-    public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
 
     /// <summary>Called once right after the component joins its GameObject, before Awake.</summary>
     internal virtual void OnAttached() { }
@@ -41,7 +32,6 @@ namespace UnityEngine {
       get { return m_Enabled; }
       set { if (m_Enabled == value) return; m_Enabled = value; if (!(m_GameObject is null)) Refresh(); }
     }
-    public bool isActiveAndEnabled { get { return m_Enabled && !(m_GameObject is null) && m_GameObject.activeInHierarchy; } }
   }
 
   public sealed class GameObject : Object {
@@ -54,7 +44,6 @@ namespace UnityEngine {
     public string tag { get; set; } = "Untagged";
     public int layer { get; set; }
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name) {
       this.name = name;
       m_Transform = new Transform();
@@ -66,7 +55,6 @@ namespace UnityEngine {
     }
 
     public Transform transform { get { return m_Transform; } }
-    public GameObject gameObject { get { return this; } }
     public bool activeSelf { get { return m_ActiveSelf; } }
     public bool activeInHierarchy {
       get {
@@ -75,8 +63,6 @@ namespace UnityEngine {
         return p is null ? !assetRoot : p.gameObject.activeInHierarchy;
       }
     }
-    public UnityEngine.SceneManagement.Scene scene { get { return EngineHost.SceneOf(this); } }
-    public bool CompareTag(string tag) { return this.tag == tag; }
 
     public void SetActive(bool value) {
       if (m_ActiveSelf == value) return;
@@ -124,12 +110,10 @@ namespace UnityEngine {
       foreach (Component c in components) if (!c.m_Destroyed && c is T t) res.Add(t);
       return res.ToArray();
     }
-    public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
     public T GetComponentInChildren<T>(bool includeInactive) {
       T[] all = GetComponentsInChildren<T>(includeInactive);
       return all.Length > 0 ? all[0] : default(T);
     }
-    public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
     public T[] GetComponentsInChildren<T>(bool includeInactive) {
       List<T> res = new List<T>();
       CollectInChildren(res, includeInactive);
@@ -140,17 +124,8 @@ namespace UnityEngine {
       res.AddRange(GetComponents<T>());
       foreach (Transform ch in m_Transform.children) ch.gameObject.CollectInChildren(res, includeInactive);
     }
-    public T GetComponentInParent<T>() {
-      for (Transform t = m_Transform; !(t is null); t = t.m_Parent) {
-        T c = t.gameObject.GetComponent<T>();
-        if (c != null) return c;
-      }
-      return default(T);
-    }
 
     public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-    public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-    public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
     /// <summary>Calls the method by name on every MonoBehaviour of this active object, enabled or not.</summary>
     public void SendMessage(string methodName, object value, SendMessageOptions options) {
       if (!activeInHierarchy) return;

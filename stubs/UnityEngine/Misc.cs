@@ -4,17 +4,8 @@ using System;
 namespace UnityEngine {
   public static class Debug {
     public static void Log(object message) { Console.Error.WriteLine(message); }
-    public static void Log(object message, Object context) { Log(message); }
-    public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
-    public static void LogWarning(object message, Object context) { LogWarning(message); }
     public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-    public static void LogError(object message, Object context) { LogError(message); }
     public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
-    public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-    public static void DrawLine(Vector3 start, Vector3 end) { }
-    public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-    public static void DrawRay(Vector3 start, Vector3 dir) { }
-    public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
   }
 
   public static class Gizmos {
@@ -23,22 +14,15 @@ namespace UnityEngine {
     public static void DrawRay(Vector3 from, Vector3 direction) { }
     public static void DrawSphere(Vector3 center, float radius) { }
     public static void DrawWireSphere(Vector3 center, float radius) { }
-    public static void DrawCube(Vector3 center, Vector3 size) { }
     public static void DrawWireCube(Vector3 center, Vector3 size) { }
   }
 
   public static class Application {
     public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
-    public static bool isPlaying { get { return true; } }
-    public static bool isEditor { get { return false; } }
-    /// <summary>Sends OnApplicationQuit to every script (the host keeps running).</summary>
-    public static void Quit() { EngineHost.Quit(); }
   }
 
-  [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
   [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
   [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-  [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
   [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
   public sealed class ContextMenu : Attribute {
     public readonly string menuItem;
@@ -47,35 +31,6 @@ namespace UnityEngine {
   [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
   public sealed class RequireComponent : Attribute {
     public Type m_Type0, m_Type1, m_Type2;
-    public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-    public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-    public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) {
-      m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3;
-    }
-  }
-  [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-  public class PropertyAttribute : Attribute { }
-  public sealed class HeaderAttribute : PropertyAttribute {
-    public readonly string header;
-    public HeaderAttribute(string header) { this.header = header; }
-  }
-  public sealed class RangeAttribute : PropertyAttribute {
-    public readonly float min, max;
-    public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-  }
-  public sealed class TooltipAttribute : PropertyAttribute {
-    public readonly string tooltip;
-    public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-  }
-  public sealed class TextAreaAttribute : PropertyAttribute {
-    public readonly int minLines, maxLines;
-    public TextAreaAttribute() : this(3, 3) { }
-    public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
-  }
-  public sealed class MultilineAttribute : PropertyAttribute {
-    public readonly int lines;
-    public MultilineAttribute() : this(3) { }
-    public MultilineAttribute(int lines) { this.lines = lines; }
   }
 
   public enum KeyCode {

@@ -69,8 +69,6 @@ namespace UnityEngine {
       return c;
     }
     public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-    public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, routine); }
-    public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null); }
   }
 
   public class YieldInstruction { }
@@ -105,33 +103,11 @@ namespace UnityEngine {
     public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
     public override bool keepWaiting { get { return m_Predicate(); } }
   }
-  public sealed class WaitUntil : CustomYieldInstruction {
-    readonly Func<bool> m_Predicate;
-    public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-    public override bool keepWaiting { get { return !m_Predicate(); } }
-  }
-  /// <summary>Waits the seconds in unscaled time (the host's frame time, not the wall clock).</summary>
-  public class WaitForSecondsRealtime : CustomYieldInstruction {
-    float m_WaitUntil = -1f;
-    public float waitTime { get; set; }
-    public WaitForSecondsRealtime(float time) { waitTime = time; }
-    public override bool keepWaiting {
-      get {
-        if (m_WaitUntil < 0f) m_WaitUntil = Time.realtimeSinceStartup + waitTime;
-        bool wait = Time.realtimeSinceStartup + 1e-5f < m_WaitUntil;
-        if (!wait) m_WaitUntil = -1f;
-        return wait;
-      }
-    }
-  }
 
   /// <summary>A scene load or unload the host runs at the start of the next frame.</summary>
   public class AsyncOperation : YieldInstruction {
     internal Action work;
     public bool isDone { get; internal set; }
-    public float progress { get { return isDone ? 1f : 0f; } }
-    public bool allowSceneActivation { get; set; } = true;
-    public int priority { get; set; }
     public event Action<AsyncOperation> completed;
     internal void Finish() { isDone = true; if (completed != null) completed(this); }
   }

@@ -23,17 +23,10 @@ namespace UnityEngine {
     public override bool Equals(object o) { return o is Object ob ? this == ob : (o == null && m_Destroyed); }
     public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
     public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-    public int GetInstanceID() { return RuntimeHelpers.GetHashCode(this); }
 
     public static void Destroy(Object obj) { Destroy(obj, 0f); }
     public static void Destroy(Object obj, float t) { if (obj) EngineHost.ScheduleDestroy(obj, t); }
-    public static void DestroyImmediate(Object obj) { if (obj) EngineHost.DestroyNow(obj); }
 
-    public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-    public static Object FindObjectOfType(Type type) {
-      Object[] all = FindObjectsOfType(type);
-      return all.Length > 0 ? all[0] : null;
-    }
     public static T[] FindObjectsOfType<T>() where T : Object {
       Object[] all = FindObjectsOfType(typeof(T));
       T[] res = new T[all.Length];
@@ -53,22 +46,10 @@ namespace UnityEngine {
     }
 
     public static Object Instantiate(Object original) { return Clone(original, null, false, false, default(Vector3), default(Quaternion)); }
-    public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
-    public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) {
-      return Clone(original, parent, instantiateInWorldSpace, false, default(Vector3), default(Quaternion));
-    }
     public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, false, true, position, rotation); }
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) {
-      return Clone(original, parent, true, true, position, rotation);
-    }
     public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-    public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-    public static T Instantiate<T>(T original, Transform parent, bool worldSpace) where T : Object { return (T)Instantiate((Object)original, parent, worldSpace); }
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
       return (T)Instantiate((Object)original, position, rotation);
-    }
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object {
-      return (T)Instantiate((Object)original, position, rotation, parent);
     }
 
     // Clones the GameObject hierarchy of original (a GameObject or a Component) and returns the counterpart of original.

@@ -26,8 +26,6 @@ namespace UnityEngine {
     public ContactPoint2D[] contacts = new ContactPoint2D[0];
     /// <summary>The other body's velocity less the receiver's.</summary>
     public Vector2 relativeVelocity;
-    public int contactCount { get { return contacts.Length; } }
-    public ContactPoint2D GetContact(int index) { return contacts[index]; }
   }
 
   public struct RaycastHit2D {
@@ -36,8 +34,6 @@ namespace UnityEngine {
     public float distance;
     public float fraction;
     public Collider2D collider;
-    public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-    public Transform transform { get { return collider != null ? collider.transform : null; } }
     public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
   }
 
@@ -46,9 +42,6 @@ namespace UnityEngine {
   /// update, the contact messages and the queries. Every collider is an axis-aligned box.
   /// </summary>
   public static class Physics2D {
-    public const int IgnoreRaycastLayer = 1 << 2;
-    public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-    public const int AllLayers = -1;
     /// <summary>Gap within which two solids still touch, so a body resting on ground keeps its contact.</summary>
     const float Skin = 0.01f;
 
@@ -84,20 +77,6 @@ namespace UnityEngine {
       nextId = 1;
       gravity = new Vector2(0f, -9.81f);
       queriesHitTriggers = true;
-    }
-
-    public static void IgnoreLayerCollision(int layer1, int layer2) {
-      IgnoreLayerCollision(layer1, layer2, true);
-    }
-
-    public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) {
-      if (ignore) {
-        ignoreMatrix[layer1] |= 1 << layer2;
-        ignoreMatrix[layer2] |= 1 << layer1;
-      } else {
-        ignoreMatrix[layer1] &= ~(1 << layer2);
-        ignoreMatrix[layer2] &= ~(1 << layer1);
-      }
     }
 
     public static bool GetIgnoreLayerCollision(int layer1, int layer2) {
@@ -286,10 +265,6 @@ namespace UnityEngine {
     }
 
     /// <summary>The first collider on the layers whose box a circle overlaps, or null.</summary>
-    public static Collider2D OverlapCircle(Vector2 point, float radius) {
-      return OverlapCircle(point, radius, DefaultRaycastLayers);
-    }
-
     public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) {
       foreach (Collider2D c in colliders) {
         if (!Queryable(c, layerMask)) continue;
@@ -305,14 +280,6 @@ namespace UnityEngine {
     static bool Queryable(Collider2D c, int layerMask) {
       Rigidbody2D rb;
       return Live(c, out rb) && InMask(c, layerMask) && (queriesHitTriggers || !c.isTrigger);
-    }
-
-    public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) {
-      return Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-    }
-
-    public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) {
-      return Raycast(origin, direction, distance, DefaultRaycastLayers);
     }
 
     /// <summary>

@@ -2,7 +2,7 @@
 using System;
 
 namespace UnityEngine {
-  public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
+  public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1 }
 
   public enum ForceMode2D { Force = 0, Impulse = 1 }
 
@@ -35,12 +35,6 @@ namespace UnityEngine {
     public Vector2 position {
       get { Vector3 p = transform.position; return new Vector2(p.x, p.y); }
       set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
-    }
-
-    /// <summary>Moves the body to the position at the next physics step.</summary>
-    public void MovePosition(Vector2 target) {
-      hasMove = true;
-      moveTarget = target;
     }
 
     public void AddForce(Vector2 f) {

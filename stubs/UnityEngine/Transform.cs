@@ -16,7 +16,6 @@ namespace UnityEngine {
     public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
     public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
     public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-    public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
     public Vector3 position {
       get { return m_Parent is null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
@@ -26,29 +25,19 @@ namespace UnityEngine {
       get { return m_Parent is null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
       set { m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
     }
-    public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
     public Vector3 lossyScale {
       get { return m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
     }
-
-    public Vector3 right { get { return rotation * Vector3.right; } }
-    public Vector3 up { get { return rotation * Vector3.up; } }
-    public Vector3 forward { get { return rotation * Vector3.forward; } }
 
     public Vector3 TransformPoint(Vector3 p) {
       Vector3 q = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
       return m_Parent is null ? q : m_Parent.TransformPoint(q);
     }
-    public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
     public Vector3 InverseTransformPoint(Vector3 p) {
       Vector3 q = m_Parent is null ? p : m_Parent.InverseTransformPoint(p);
       return Div(Quaternion.Inverse(m_LocalRotation) * (q - m_LocalPosition), m_LocalScale);
     }
     public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-    public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-    public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-    public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-    public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
 
     static Vector3 Div(Vector3 a, Vector3 s) {
       return new Vector3(s.x == 0 ? 0 : a.x / s.x, s.y == 0 ? 0 : a.y / s.y, s.z == 0 ? 0 : a.z / s.z);
@@ -60,11 +49,9 @@ namespace UnityEngine {
         return m_Parent is null ? m : m_Parent.localToWorldMatrix * m;
       }
     }
-    public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
     public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
     public Transform root { get { Transform t = this; while (!(t.m_Parent is null)) t = t.m_Parent; return t; } }
-    public int childCount { get { return children.Count; } }
     public Transform GetChild(int index) { return children[index]; }
     public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     public bool IsChildOf(Transform p) { for (Transform t = this; !(t is null); t = t.m_Parent) if (t == p) return true; return false; }
@@ -85,18 +72,6 @@ namespace UnityEngine {
         m_LocalScale = p is null ? scale : Div(scale, p.lossyScale);
       }
       if (was != gameObject.activeInHierarchy) gameObject.RefreshTree();
-    }
-
-    /// <summary>The descendant at that path of child names ("a/b"), or null.</summary>
-    public Transform Find(string n) {
-      Transform t = this;
-      foreach (string part in n.Split('/')) {
-        Transform next = null;
-        foreach (Transform c in t.children) if (c.gameObject.name == part) { next = c; break; }
-        if (next is null) return null;
-        t = next;
-      }
-      return t;
     }
   }
 }

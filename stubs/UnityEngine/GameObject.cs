@@ -85,11 +85,6 @@ namespace UnityEngine {
 
     public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
     public Component AddComponent(Type type) {
-      foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true)) {
-        foreach (Type req in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 }) {
-          if (req != null && GetComponent(req) == null) AddComponent(req);
-        }
-      }
       Component c = (Component)Activator.CreateInstance(type, true);
       Attach(c, true);
       c.OnAttached();

@@ -28,10 +28,6 @@ namespace UnityEngine {
     public readonly string menuItem;
     public ContextMenu(string itemName) { menuItem = itemName; }
   }
-  [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-  public sealed class RequireComponent : Attribute {
-    public Type m_Type0, m_Type1, m_Type2;
-  }
 
   public enum KeyCode {
     None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32, Exclaim = 33,

@@ -51,7 +51,6 @@ namespace UnityEngine {
     static List<Rigidbody2D> bodies = new List<Rigidbody2D>();
     static List<Collider2D> colliders = new List<Collider2D>();
     static int nextId = 1;
-    static int[] ignoreMatrix = new int[32];   // bit b of row a: layers a and b do not meet
 
     class Pair {
       public Collider2D a, b;
@@ -73,15 +72,11 @@ namespace UnityEngine {
       bodies.Clear();
       colliders.Clear();
       contacts.Clear();
-      ignoreMatrix = new int[32];
       nextId = 1;
       gravity = new Vector2(0f, -9.81f);
       queriesHitTriggers = true;
     }
 
-    public static bool GetIgnoreLayerCollision(int layer1, int layer2) {
-      return (ignoreMatrix[layer1] & (1 << layer2)) != 0;
-    }
 
     static bool Live(Rigidbody2D b) {
       return b != null && b.simulated && b.gameObject.activeInHierarchy;
@@ -109,7 +104,6 @@ namespace UnityEngine {
       colliders.RemoveAll(c => c == null);
       foreach (Rigidbody2D b in bodies.ToArray()) {
         if (Live(b)) {
-          if (b.hasMove) b.position = b.moveTarget;
           if (Dynamic(b)) {
             Vector2 f = b.force;
             ConstantForce2D cf = b.GetComponent<ConstantForce2D>();
@@ -122,7 +116,6 @@ namespace UnityEngine {
             Resolve(b);
           }
         }
-        b.hasMove = false;
         b.force = new Vector2(0f, 0f);
       }
       UpdateContacts();
@@ -140,7 +133,6 @@ namespace UnityEngine {
           foreach (Collider2D o in colliders) {
             Rigidbody2D ob;
             if (o == c || o.isTrigger || !Live(o, out ob) || Dynamic(ob) || ob == body) continue;
-            if (GetIgnoreLayerCollision(c.gameObject.layer, o.gameObject.layer)) continue;
             o.WorldBox(out bx0, out by0, out bx1, out by1);
             float ox = Math.Min(ax1 - bx0, bx1 - ax0), oy = Math.Min(ay1 - by0, by1 - ay0);
             if (ox <= 0f || oy <= 0f || ox * oy <= best) continue;
@@ -182,7 +174,6 @@ namespace UnityEngine {
         for (int j = i + 1; j < m; j++) {
           Collider2D a = cs[i], b = cs[j];
           if (rbs[i] != null && (object)rbs[i] == (object)rbs[j]) continue;
-          if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
           bool trigger = a.isTrigger || b.isTrigger;
           if (trigger ? rbs[i] == null && rbs[j] == null : !Dynamic(rbs[i]) && !Dynamic(rbs[j])) continue;
           float ox = Math.Min(box[i, 2], box[j, 2]) - Math.Max(box[i, 0], box[j, 0]);

@@ -19,8 +19,6 @@ namespace UnityEngine {
 
     [NonSerialized] public Vector2 velocity;
     [NonSerialized] internal Vector2 force;
-    [NonSerialized] internal bool hasMove;
-    [NonSerialized] internal Vector2 moveTarget;
 
     public float mass {
       get { return m_mass; }

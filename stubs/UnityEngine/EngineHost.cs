@@ -4,11 +4,10 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine {
   public static class EngineHost {
-    internal sealed class SceneRec { public string name; public int handle; public bool loaded; }
+    internal sealed class SceneRec { public string name; public bool loaded; }
 
     internal static readonly List<GameObject> objects = new List<GameObject>();
     internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -19,7 +18,6 @@ namespace UnityEngine {
     static readonly List<AsyncOperation> pendingOps = new List<AsyncOperation>();
     static SceneRec building;
     static List<Component> buildPending;
-    static int nextHandle = 1;
     static double accumulator;
     static string persistentDataPath;
     internal static HashSet<KeyCode> held = new HashSet<KeyCode>(), lastHeld = new HashSet<KeyCode>(), nextHeld = new HashSet<KeyCode>();
@@ -27,7 +25,7 @@ namespace UnityEngine {
     /// <summary>Exceptions thrown by scripts (logged and swallowed, as Unity does).</summary>
     public static readonly List<Exception> Exceptions = new List<Exception>();
     /// <summary>Unscaled seconds per frame (default 0.02 = one fixed step per frame at timeScale 1).</summary>
-    public static float FrameTime { get; set; } = 0.02f;
+    public const float FrameTime = 0.02f;
     public static int CurrentFrame { get { return Time.frameCount; } }
     public static string PersistentDataPath {
       get {
@@ -46,7 +44,6 @@ namespace UnityEngine {
       destroys.Clear(); pendingOps.Clear(); Exceptions.Clear();
       held.Clear(); lastHeld.Clear(); nextHeld.Clear();
       accumulator = 0;
-      FrameTime = 0.02f;
       Time.ResetClock();
       Physics2D.ResetAll();
       InControl.InputManager.Reset();
@@ -55,16 +52,15 @@ namespace UnityEngine {
     public static void RegisterScene(string name, Action build) { builders[name] = build; }
 
     /// <summary>Builds the scene now (additively); its scripts wake once the builder returns.</summary>
-    public static Scene LoadScene(string name) {
+    public static void LoadScene(string name) {
       if (!builders.TryGetValue(name, out Action build)) throw new ArgumentException("No scene registered as '" + name + "'");
-      SceneRec rec = new SceneRec { name = name, handle = nextHandle++, loaded = true };
+      SceneRec rec = new SceneRec { name = name, loaded = true };
       scenes.Add(rec);
       SceneRec outer = building;
       List<Component> outerPending = buildPending, mine = new List<Component>();
       building = rec; buildPending = mine;
       try { build(); } finally { building = outer; buildPending = outerPending; }
       Wake(mine);
-      return new Scene(rec);
     }
 
     internal static void UnloadScene(SceneRec rec) {

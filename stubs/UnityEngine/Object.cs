@@ -45,15 +45,15 @@ namespace UnityEngine {
       return res.ToArray();
     }
 
-    public static Object Instantiate(Object original) { return Clone(original, null, false, false, default(Vector3), default(Quaternion)); }
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, false, true, position, rotation); }
+    public static Object Instantiate(Object original) { return Clone(original, false, default(Vector3), default(Quaternion)); }
+    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, true, position, rotation); }
     public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
       return (T)Instantiate((Object)original, position, rotation);
     }
 
     // Clones the GameObject hierarchy of original (a GameObject or a Component) and returns the counterpart of original.
-    static Object Clone(Object original, Transform parent, bool worldStays, bool place, Vector3 pos, Quaternion rot) {
+    static Object Clone(Object original, bool place, Vector3 pos, Quaternion rot) {
       if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
       GameObject src = original as GameObject;
       if (src is null && original is Component oc) src = oc.gameObject;
@@ -67,7 +67,6 @@ namespace UnityEngine {
       GameObject root = CloneTree(src, map, pairs);
       for (int i = 0; i < pairs.Count; i += 2) CopyFields(pairs[i], pairs[i + 1], map);
       root.name = src.name + "(Clone)";
-      if (!(parent is null)) root.transform.SetParent(parent, worldStays);
       if (place) { root.transform.position = pos; root.transform.rotation = rot; }
       List<Component> fresh = new List<Component>();
       for (int i = 1; i < pairs.Count; i += 2) { pairs[i].OnAttached(); fresh.Add(pairs[i]); }

@@ -4,25 +4,11 @@ using System;
 namespace UnityEngine.SceneManagement {
   public enum LoadSceneMode { Single = 0, Additive = 1 }
 
-  public struct Scene {
-    internal readonly EngineHost.SceneRec rec;
-    internal Scene(EngineHost.SceneRec rec) { this.rec = rec; }
-
-    public int handle { get { return rec == null ? 0 : rec.handle; } }
-    public override bool Equals(object o) { return o is Scene s && s.rec == rec; }
-    public override int GetHashCode() { return handle; }
-  }
-
   public static class SceneManager {
-    /// <summary>Builds the scene at the start of the next frame (also at timeScale 0); Single unloads the others first.</summary>
+    /// <summary>Builds the scene at the start of the next frame (also at timeScale 0), beside the open ones.</summary>
     public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) {
       AsyncOperation op = new AsyncOperation();
-      op.work = () => {
-        if (mode == LoadSceneMode.Single) {
-          foreach (EngineHost.SceneRec s in EngineHost.scenes.ToArray()) EngineHost.UnloadScene(s);
-        }
-        EngineHost.LoadScene(sceneName);
-      };
+      op.work = () => EngineHost.LoadScene(sceneName);
       EngineHost.QueueOp(op);
       return op;
     }

@@ -131,19 +131,10 @@ namespace UnityEngine {
       if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
     }
 
-    /// <summary>The active object of that name (or path "a/b/c"), or null.</summary>
+    /// <summary>The active object of that name, or null.</summary>
     public static GameObject Find(string name) {
-      string[] parts = name.Split('/');
-      foreach (GameObject go in EngineHost.objects.ToArray()) {
-        if (!go.activeInHierarchy) continue;
-        Transform t = go.transform;
-        bool ok = true;
-        for (int i = parts.Length - 1; i >= 0 && ok; i--) {
-          if (parts[i].Length == 0) { ok = i == 0 && t is null; break; }
-          if (t is null || t.gameObject.name != parts[i]) ok = false;
-          else t = t.m_Parent;
-        }
-        if (ok) return go;
+      foreach (GameObject go in EngineHost.objects) {
+        if (go.activeInHierarchy && go.name == name) return go;
       }
       return null;
     }

@@ -108,7 +108,6 @@ namespace UnityEngine {
   public class AsyncOperation : YieldInstruction {
     internal Action work;
     public bool isDone { get; internal set; }
-    public event Action<AsyncOperation> completed;
-    internal void Finish() { isDone = true; if (completed != null) completed(this); }
+    internal void Finish() { isDone = true; }
   }
 }

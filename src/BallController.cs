@@ -11,7 +11,7 @@ public class BallController : MonoBehaviour
     /// <summary>
     /// Layer mask used when checking for things to magnetize to
     /// </summary>
-    const int MAGNETIZED_LAYER_MASK = 1 << 12;
+    public const int MAGNETIZED_LAYER_MASK = 1 << 12;
     /// <summary>
     /// Input layers the ball can collide with
     /// </summary>

@@ -133,6 +133,16 @@ public class PlayerTests
         Assert.InRange(BallBody.velocity.x, -10.4f, -10.1f);
         AssertRiding(Ball.Instance.transform);
         Assert.Equal(Quaternion.identity, Brain.Instance.transform.rotation);
+        // into the tutorial wall at x = 40, then back away from it: the ground, not the wall, is under the ball
+        World.Start();
+        Ball.Instance.transform.position = new Vector3(36, 0.5f, 0);
+        World.Hold(60, KeyCode.RightArrow);
+        Assert.Equal(39f, BallPos.x, 0.01f);
+        AssertRiding(Ball.Instance.transform);
+        World.Hold(40, KeyCode.LeftArrow);
+        Assert.True(BallPos.x < 37);
+        AssertRiding(Ball.Instance.transform);
+        Assert.Equal(Quaternion.identity, Brain.Instance.transform.rotation);
         World.AssertNoExceptions();
     }
 

@@ -59,6 +59,9 @@ public class AimController : MonoBehaviour {
         // The angle starts at straight up, in radians.
         angle = Mathf.PI / 2;
         SetCenter(brain.transform);
+        // The indicator starts at its offset above the center, where Update keeps it, and the
+        // preview is drawn from there.
+        transform.position = center + (Vector3) (new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)) * (col.radius + ballDist));
         
         throwPreview.gameObject.SetActive(true);
 
@@ -87,9 +90,8 @@ public class AimController : MonoBehaviour {
         Vector3 position = center.position;
         position.z = 0.0f;
         transform.position = position;
-        // The center keeps the brain's z, while the indicator's own position is flattened to z =
-        // 0.
-        this.center = center.position;
+        // The center is flattened to z = 0 too, so the indicator placed from it stays at z = 0.
+        this.center = position;
     }
 
 	void Update () {

@@ -225,8 +225,19 @@ public class BallController : MonoBehaviour
             // vertical speed is kept.
             rigidbody.velocity = new Vector2(Mathf.SmoothDamp(rigidbody.velocity.x, 0, ref xSmoothing, 0.25f),rigidbody.velocity.y);
 
+            // The magnet lets go as it does when the bumper is released: gravity back, no pull.
             if(Ball.Instance.GetState() == BallState.Magnetized) {
+                PlayerMgr.Instance.ReportAction(PlayerAction.kMagnetEnd);
+
+                SetGravity();
+
+                magnetForce.force = Vector2.zero;
                 Ball.Instance.SetState(BallState.Normal);
+
+                if(magnetParticles.isPlaying) {
+                    magnetEmit.enabled = false;
+                    magnetParticles.Stop();
+                }
             }
         }
 
@@ -365,10 +376,10 @@ public class BallController : MonoBehaviour
         // frame.
         Vector2 boostForce = new Vector2(Mathf.Cos(rotation), Mathf.Sin(rotation)) * 3000 * Time.deltaTime;
         Debug.Log (Mathf.Sign (inputDevice.Direction.X));
-        // Without input, the boost follows the way the brain faces, taken from the sign of its
-        // localScale.x.
+        // A boost started moving left keeps pushing left; without input, it follows the way the
+        // brain faces, taken from the sign of its localScale.x.
         if(direction < 0) {
-            boostForce *= Mathf.Sign (inputDevice.Direction.X);
+            boostForce *= direction;
         }
         else if(direction == 0) {
             boostForce *= Mathf.Sign (PlayerMgr.Instance.brain.transform.localScale.x);

@@ -78,9 +78,10 @@ public class BrainAnimator : MonoBehaviour
         bool grounded = brain.GetGrounded();
         bool isOnWall = brain.GetIsOnWall();
         bool isOnBall = brain.GetIsOnBall();
-        // Ground and air states are only driven off the ball, outside aiming, and never while the
-        // exit-throw animation is holding.
-        if (!brain.GetIsOnBall() && !Ball.Instance.IsAiming() && state != AnimState.kEndThrow) {
+        // Ground and air states are only driven off the ball and outside aiming; the exit-throw
+        // animation holds while the head stands still on the ground.
+        if (!brain.GetIsOnBall() && !Ball.Instance.IsAiming() && (state != AnimState.kEndThrow
+            || brain.GetState() != BrainState.Grounded || Mathf.Abs(bv.x) >= 0.01f)) {
             switch (brain.GetState()) {
                 case BrainState.Jumping:
                     ChangeState(AnimState.kJumping);

@@ -65,6 +65,7 @@ public class HeadController : MonoBehaviour {
   private bool cancel_jump_flag = false;
   public bool post_wall_jump_flag = false;
   private bool hover_flag = false;
+  private bool wall_drop_flag = false;
   #endregion
 
   //=============================================================================
@@ -85,10 +86,12 @@ public class HeadController : MonoBehaviour {
     hoverGravity    = gravity / 32;
     hoverMovement   = moveSpeed / 1.5f;
     hoverEmit       = hoverParticles.emission;
+    // FixedUpdate may run before the first Update stores the device.
+    inputDevice     = InControl.InputManager.ActiveDevice;
 
     // InControl library setup
     InControl.InputManager.OnDeviceAttached += inputDevice => {
-      Debug.Log("Attached: " + this.inputDevice.Name);
+      Debug.Log("Attached: " + inputDevice.Name);
     };
 
     InControl.InputManager.OnDeviceDetached += inputDevice => {
@@ -240,8 +243,12 @@ public class HeadController : MonoBehaviour {
   #region Coroutines
   IEnumerator WallJumpDelay(float time, float movement) {
     yield return new WaitForSeconds(time);
-    UpdateState(BrainState.Falling);
-    body.velocity = new Vector2(movement * moveSpeed, body.velocity.y + gravity * Time.deltaTime);
+    wall_drop_flag = false;
+    // A wall jump or a landing during the delay has already taken the head off the wall.
+    if (state == BrainState.Wall) {
+      UpdateState(BrainState.Falling);
+      body.velocity = new Vector2(movement * moveSpeed, body.velocity.y + gravity * Time.deltaTime);
+    }
   }
 
   IEnumerator PostWallJumpDelay(float time) {
@@ -267,8 +274,8 @@ public class HeadController : MonoBehaviour {
       return;
     }
 
-    // Input is taken from the device that Update stored. When the player cannot act, movement is
-    // 0.
+    // Input is taken from the device that Start or Update stored. When the player cannot act,
+    // movement is 0.
     float movement = PlayerMgr.Instance.CanAct() ?
       inputDevice.Direction.X :
       0;
@@ -321,9 +328,11 @@ public class HeadController : MonoBehaviour {
         } else if (Mathf.Approximately(movement, 0f)) {
           body.velocity = new Vector2(0, wallSlideSpeed);
         } else if (Mathf.Sign(movement) == GetWallSide() * -1) {
-          // Pressing away from the wall drops off after a delay. A new coroutine starts on every
-          // fixed step while this holds.
-          StartCoroutine(WallJumpDelay(WALL_JUMP_DELAY, movement));
+          // Pressing away from the wall drops off after a delay, started once while it runs.
+          if (!wall_drop_flag) {
+            wall_drop_flag = true;
+            StartCoroutine(WallJumpDelay(WALL_JUMP_DELAY, movement));
+          }
         } else if (Mathf.Sign(movement) == GetWallSide()) {
           body.velocity = new Vector2(0, 0);
         }
@@ -367,6 +376,11 @@ public class HeadController : MonoBehaviour {
 
     if (state == BrainState.Wall) {
       post_wall_jump_flag = false;
+    }
+
+    // A hover still pending on landing is dropped, so it does not fire on the ground.
+    if (state == BrainState.Grounded) {
+      hover_flag = false;
     }
 
     if (state == BrainState.Jumping || state == BrainState.WallJumping) {

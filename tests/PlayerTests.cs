@@ -55,6 +55,12 @@ public class PlayerTests
         Assert.Equal(0.4f, HeadPos.y, 0.01f);
         Assert.Equal("MarbleheadIdle", Clip);
         World.AssertNoExceptions();
+        // a scene may start the head off the ball: its first physics step comes before any Update
+        Scenes.Start(World.SaveFolder);
+        Brain.Instance.independent = Ball.Instance.independent = true;
+        World.Hold(30);
+        Assert.Equal(BrainState.Grounded, Head.GetState());
+        World.AssertNoExceptions();
     }
 
     /// <summary>Jumps with Space held that many frames; the highest point of the next second.</summary>
@@ -95,6 +101,16 @@ public class PlayerTests
         World.Hold(10);
         Assert.True(HeadPos.x < x - 1);
         Assert.True(HeadPos.y > y);
+        // pressing away from the wall, then jumping off before the drop: the drop comes to nothing
+        Brain.Instance.transform.position = new Vector3(37, 0.4f, 0);
+        World.Hold(25, KeyCode.RightArrow);
+        World.Hold(10, KeyCode.RightArrow, KeyCode.Space);
+        World.Hold(30, KeyCode.RightArrow);
+        World.Hold(5, KeyCode.LeftArrow);
+        World.Press(KeyCode.Space);
+        World.Hold(8);
+        Assert.Equal(BrainState.WallJumping, Head.GetState());
+        Assert.Equal(-6f, Head.GetVelocity().x);
         World.AssertNoExceptions();
     }
 
@@ -165,6 +181,11 @@ public class PlayerTests
         wall = LoadBreakableWall();
         World.Hold(1);
         Assert.False(wall.activeSelf);
+        // a boost started moving left keeps going left when the stick is let go
+        World.Hold(10, KeyCode.LeftArrow);
+        World.Hold(1, KeyCode.LeftArrow, KeyCode.C);
+        World.Hold(15);
+        Assert.Equal(-12f, BallBody.velocity.x);
         World.AssertNoExceptions();
     }
 
@@ -202,6 +223,16 @@ public class PlayerTests
         float y = BallPos.y;
         World.Hold(10, KeyCode.LeftShift);
         Assert.Equal(y, BallPos.y, 0.01f);
+        // a menu stops the player acting: the magnet lets go, and takes hold again once it closes
+        HUDMgr.Instance.OpenMenuToLog(0);
+        World.Hold(1, KeyCode.LeftShift);
+        Assert.Equal(BallState.Normal, Ball.Instance.GetState());
+        Assert.Equal(1f, BallBody.gravityScale);
+        Assert.Equal(Vector2.zero, Ball.Instance.GetComponent<ConstantForce2D>().force);
+        HUDMgr.Instance.CloseMenu();
+        World.Hold(1, KeyCode.LeftShift);
+        Assert.Equal(BallState.Magnetized, Ball.Instance.GetState());
+        y = BallPos.y;
         World.Hold(10);
         Assert.Equal(BallState.Normal, Ball.Instance.GetState());
         Assert.Equal(1f, BallBody.gravityScale);
@@ -245,6 +276,9 @@ public class PlayerTests
         World.Start();
         PowerupManager.Instance.EnablePowerup("Throw");
         ThrowAndLand(KeyCode.LeftArrow);
+        Assert.Equal("MarbleheadExitBall", Clip);
+        World.Hold(5, KeyCode.RightArrow);
+        Assert.Equal("MarbleheadWalk", Clip);
         World.Press(KeyCode.Z);
         World.Hold(20);
         AssertRiding(Ball.Instance.transform);
@@ -257,7 +291,10 @@ public class PlayerTests
     static void ThrowAndLand(KeyCode side)
     {
         KinematicMeshGenerator preview = Ball.Instance.GetComponent<AimController>().throwPreview;
-        World.Hold(25, KeyCode.V);
+        World.Hold(1, KeyCode.V);
+        // the preview starts at the ball, held 1.5 above the head
+        Assert.Equal(0f, Vector3.Distance(HeadPos + Vector3.up * 1.5f, preview.transform.position), 0.001f);
+        World.Hold(24, KeyCode.V);
         Assert.True(Ball.Instance.IsAiming());
         Assert.True(Brain.Instance.IsIndependent());
         Assert.True(preview.gameObject.activeSelf);

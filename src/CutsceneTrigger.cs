@@ -20,6 +20,8 @@ public class CutsceneTrigger : MonoBehaviour {
 	public Transform camStart;
 
   public GameObject cutscenePrefab;
+  // Set on the first entry: the cutscene plays once, however many colliders enter.
+  bool started;
 
   // Use this for initialization
   void Start () {
@@ -32,6 +34,8 @@ public class CutsceneTrigger : MonoBehaviour {
   }
 
   void OnTriggerEnter2D() {
+		if (started) return;
+		started = true;
 		if (camStart != null) {
 			StartCoroutine(moveCamToStart());
 		} else {
@@ -41,11 +45,13 @@ public class CutsceneTrigger : MonoBehaviour {
 
 	IEnumerator moveCamToStart() {
 		Camera cam = Camera.main;			
-		float dist = Vector3.Distance(cam.transform.position, camStart.position);
-		while (Vector3.Distance(cam.transform.position, camStart.position) > 0.01f) {
+		// Taken once: a start that is a child of the camera moves with it.
+		Vector3 start = camStart.position;
+		float dist = Vector3.Distance(cam.transform.position, start);
+		while (Vector3.Distance(cam.transform.position, start) > 0.01f) {
 			// The step is 1/60 of the starting distance on each frame, so the move takes about 60
 			// frames whatever the distance.
-			cam.transform.position = Vector3.MoveTowards(cam.transform.position, camStart.position, dist/60f);
+			cam.transform.position = Vector3.MoveTowards(cam.transform.position, start, dist/60f);
 			yield return null;
 		}
 		startCutscene();	

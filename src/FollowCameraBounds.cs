@@ -32,7 +32,7 @@ public class FollowCameraBounds : CameraBounds {
             cover1.transform.localPosition = new Vector3(camBounds.extents.x + extraWidth / 2, 0, 1);
             cover2.transform.localScale = new Vector3(extraWidth, camBounds.extents.y * 2, 1);
             cover2.transform.localPosition = new Vector3(-camBounds.extents.x - extraWidth / 2, 0, 1);
-        } else {
+        } else if (extraHeight <= 0.01) {
             cover1.SetActive(false);
             cover2.SetActive(false);
         }

@@ -323,10 +323,12 @@ public class ObjectsTests
             CutsceneTrigger glide = Cutscene(-26);
             glide.animController = controller;
             glide.camStart = World.Make("cam_start", -35, 3).transform;
-            glide.camStart.position = new Vector3(-35, 3, -10);
+            // A child of the camera, as the trigger asks: (-35, 3, -10) once the camera holds the zone.
+            glide.camStart.SetParent(Camera.main.transform);
+            glide.camStart.localPosition = new Vector3(-5, -2, 0);
         });
         bool between = false;
-        for (int i = 0; i < 180; i++)
+        for (int i = 0; i < 220; i++)
         {
             World.Hold(1, KeyCode.LeftArrow);
             float x = X(Camera.main);
@@ -335,9 +337,13 @@ public class ObjectsTests
         Assert.NotNull(GameObject.Find("intro(Clone)"));
         Assert.True(between);
         Transform cam = Camera.main.transform;
-        Assert.Equal(new Vector3(-35, 3, -10), cam.position);
+        // The glide stops within 0.01 of the start.
+        Assert.True(Vector3.Distance(new Vector3(-35, 3, -10), cam.position) < 0.01f);
         Assert.Equal("cutscene_object", cam.parent.name);
         Assert.Same(controller, cam.parent.GetComponent<Animator>().runtimeAnimatorController);
+        // The ball's two colliders and the head all entered each trigger: one cutscene each.
+        Assert.Single(GameObject.FindObjectsOfType<Transform>(), t => t.name == "intro(Clone)");
+        Assert.Single(GameObject.FindObjectsOfType<Transform>(), t => t.name == "cutscene_object");
         World.AssertNoExceptions();
     }
 

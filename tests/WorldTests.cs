@@ -384,6 +384,12 @@ public class WorldTests
         Bounds bounds = follow.GetFollowBounds(cam);
         Near(new Vector3(0, 7, 0), bounds.extents);
         Near(new Vector3(7, 2, 0), bounds.center);
+        // A follow zone lower than the view (size 4) but wider (30 > 16): bars 1 high top and bottom.
+        follow.camBounds = new Bounds(Vector3.zero, new Vector3(30, 6, 0));
+        follow.cameraSize = 4;
+        follow.AdjustCamera(cam, top, bottom);
+        Assert.True(top.activeSelf && bottom.activeSelf);
+        Near(new Vector3(30, 1, 1), top.transform.localScale);
     }
 
     [Fact]

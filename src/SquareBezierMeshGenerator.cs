@@ -137,6 +137,10 @@ public class SquareBezierMeshGenerator : MeshGenerator {
 		intersections.AddRange (Utl.BezierLineIntersect (a, b, c, d, tl, max));
 		intersections.AddRange (Utl.BezierLineIntersect (a, b, c, d, max, br));
 		intersections.Sort ();
+		// A curve that starts inside the bounds opens its first segment at t = 0.
+		if (a.x > min.x && a.x < max.x && a.y > min.y && a.y < max.y) {
+			intersections.Insert (0, 0);
+		}
 
 		float prev = -1;
 		 
@@ -162,7 +166,10 @@ public class SquareBezierMeshGenerator : MeshGenerator {
 		// An unpaired intersection means the curve ends inside the bounds, so it is sampled
 		// through t = 1.
 		if (prev > -1) {
+			int index = bezierPoints.Count;
 			bezierPoints.AddRange (GenerateBezierPoints (prev, 1, pointDistance, normals));
+			intercepts [index] = DetermineFacingCorner (prev, corners);
+			intercepts [bezierPoints.Count - 1] = DetermineFacingCorner (1, corners);
 		}
 
 
@@ -205,6 +212,16 @@ public class SquareBezierMeshGenerator : MeshGenerator {
 	InterceptInfo DetermineFacingCorner(float t, List<Vector2> corners){
 		Vector2 bezierPoint = GetBezierPoint (t);
 		Vector2 bezierNormal = GetBezierNormal (t);
+		// A curve end inside the bounds is moved to the side its tangent points to (backward from
+		// the start), so it faces a corner as a crossing there would.
+		Vector2 ahead = new Vector2 (-bezierNormal.y, bezierNormal.x) * (t == 0 ? -1 : 1);
+		if ((t == 0 || t == 1) && bezierPoint.x > corners [0].x && bezierPoint.x < corners [2].x && bezierPoint.y > corners [0].y && bezierPoint.y < corners [2].y) {
+			if (Mathf.Abs (ahead.x) >= Mathf.Abs (ahead.y)) {
+				bezierPoint.x = ahead.x > 0 ? corners [2].x : corners [0].x;
+			} else {
+				bezierPoint.y = ahead.y > 0 ? corners [2].y : corners [0].y;
+			}
+		}
 		// Variable names do not match the corners: index 0 is min, 1 top-left, 2 max, 3
 		// bottom-right.
 		Vector2 topRight = (corners [1] - bezierPoint).normalized;
@@ -296,10 +313,10 @@ public class SquareBezierMeshGenerator : MeshGenerator {
 
 					// When the chosen corner changes, a bridging triangle fills the gap between
 					// the old and new corner; winding depends on the direction of travel,
-					// including the 0 to 3 wrap.
+					// where 0 to 3 wraps backward and 3 to 0 forward.
 					if (prev > -1 && dottedIndex != prev) {
 						Debug.Log ("swapped corners");
-						if (prev > dottedIndex || (prev == 0 && dottedIndex == 3)) {
+						if ((prev > dottedIndex && !(prev == 3 && dottedIndex == 0)) || (prev == 0 && dottedIndex == 3)) {
 							triangles.Add (vertices.Count - 4 + dottedIndex);
 							triangles.Add (vertices.Count - 4 + prev);
 							triangles.Add (i);
@@ -351,9 +368,11 @@ public class SquareBezierMeshGenerator : MeshGenerator {
 		generatedMesh.bounds = meshBounds;
 		GetComponent<MeshFilter> ().mesh = generatedMesh;
 
-		// Assumes intercepts exist at vertex 0 and at the last curve point; otherwise the
-		// dictionary lookup throws.
-		UpdateCollider (vertices, intercepts[0], intercepts[vertices.Count - 5]);
+		// Intercepts exist at vertex 0 and at the last curve point whenever the curve has points in
+		// the bounds; a curve wholly outside them has none and leaves the collider as it is.
+		if (intercepts.Count > 0) {
+			UpdateCollider (vertices, intercepts[0], intercepts[vertices.Count - 5]);
+		}
 
 		transform.position = oldPosition;
 	}
@@ -368,7 +387,6 @@ public class SquareBezierMeshGenerator : MeshGenerator {
 		// corner toward the start's, at most four steps.
 		AddPoints (0, 1, points.Count - 4, points, colliderPoints);
 		int nextCorner = end.GetFacingCorner ();
-		colliderPoints.Add (points [nextCorner + (points.Count - 4)]);
 		int startCorner = start.GetFacingCorner ();
 		for (int i = 0; i < 4; i++) {
 			colliderPoints.Add (points [nextCorner + (points.Count - 4)]);

@@ -291,7 +291,27 @@ public class ObjectsTests
         Assert.Equal(2, v[6].x, 3);
         Assert.Equal(new Vector3[] { V(-2, -2), V(-2, 2), V(2, 2), V(2, -2) }, v.Skip(7));
         Assert.Equal(new[] { 0, 1, 7, 1, 2, 7, 2, 3, 7, 3, 4, 7, 4, 5, 7, 5, 6, 7, 6, 10, 7 }, cut.GetComponent<MeshFilter>().mesh.triangles);
-        Assert.Equal(v.Take(7).Select(p => (Vector2)p).Concat(new[] { V(2, -2), V(2, -2), V(-2, -2) }), Path(cut));
+        Assert.Equal(v.Take(7).Select(p => (Vector2)p).Concat(new[] { V(2, -2), V(-2, -2) }), Path(cut));
+
+        // Straight curves that start inside the box, end inside, lie wholly inside (the mesh is right of travel),
+        // then lie wholly outside at y = 5 (the collider is left as it was).
+        string Cut(float ax, float bx, float cx, float dx, float y = 0)
+        {
+            cut.a = V(ax, y); cut.b = V(bx, y); cut.c = V(cx, y); cut.d = V(dx, y);
+            cut.GenerateMesh();
+            return string.Join(" ", Path(cut));
+        }
+        cut.pointDistance = 0.25f;
+        Assert.Equal("(0.00, 0.00) (0.75, 0.00) (2.00, 0.00) (2.00, -2.00) (-2.00, -2.00)", Cut(0, 1, 2, 3));
+        Assert.Equal("(2.00, 0.00) (1.25, 0.00) (0.00, 0.00) (-2.00, 2.00) (2.00, 2.00)", Cut(3, 2, 1, 0));
+        string inside = Cut(-1.5f, -0.5f, 0.5f, 1.5f);
+        Assert.Equal("(-1.50, 0.00) (-0.75, 0.00) (0.00, 0.00) (0.75, 0.00) (1.50, 0.00) (2.00, -2.00) (-2.00, -2.00)", inside);
+        Assert.Equal(inside, Cut(-5, -4, 4, 5, 5));
+        // A bump on the bottom edge: the fan moves on from the bottom-right corner to the min one, bridged clockwise.
+        cut.pointDistance = 0.1f;
+        cut.a = V(0, -4); cut.b = V(2, -1); cut.c = V(1, -1); cut.d = V(0, -4);
+        cut.GenerateMesh();
+        Assert.Equal(new[] { 2, 7, 4 }, cut.GetComponent<MeshFilter>().mesh.triangles.Skip(9));
 
         m = sample.GetComponent<MeshFilter>().mesh;
         Assert.Equal(300, m.vertexCount);

@@ -18,6 +18,7 @@ public class BoostSceneWall : MonoBehaviour {
     if (wallCollider == null) {
       Debug.Log("Breakable walls need a box collider on them");
       Destroy(this);
+      return;
     }
 
 		// The trigger is 10% wider than the solid box, so the boulder reaches it before it is

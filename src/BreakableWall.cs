@@ -20,6 +20,7 @@ public class BreakableWall : MonoBehaviour {
     if (wallCollider == null) {
       Debug.Log("Breakable walls need a box collider on them");
       Destroy(this);
+      return;
     }
 
     breakTrigger = gameObject.AddComponent<BoxCollider2D>();
@@ -42,7 +43,7 @@ public class BreakableWall : MonoBehaviour {
     }
   }
 
-  void onTriggerEnter2D(Collider2D other) {
+  void OnTriggerEnter2D(Collider2D other) {
     checkBreak(other);
   }
 

@@ -35,9 +35,8 @@ public class CheckpointMgr : MonoBehaviour {
         checkpointsFile.XmlResolver = null;
         checkpointsFile.LoadXml(checkpointDataFile.text);
 
-        // Expects the root element to be the first node, so there must be no XML declaration or
-        // comment before it.
-        XmlNode checkpointList = checkpointsFile.FirstChild;
+        // The root element, after any XML declaration or comment placed first.
+        XmlNode checkpointList = checkpointsFile.DocumentElement;
 
         foreach (XmlNode checkpoint in checkpointList.ChildNodes) {
             string name = checkpoint.Attributes.GetNamedItem("Name").InnerText;

@@ -21,10 +21,10 @@ public class FinalNumber : MonoBehaviour {
 	void Start () {
 		int num = SaveMgr.Instance.GetInt("FinalNumber", -1);
 		if (num == -1) {
-			// Mathf.Repeat of a random value below 10^10 by 10^5 limits the number to 0–99999, so
+			// Mathf.Repeat of a random value below 10^5 by 10^5 keeps the number in 0–99999, so
 			// it has five digits with leading zeros allowed. It is saved once and reused, and -1
 			// marks that nothing is saved yet.
-			num = (int)(Mathf.Repeat((float)Random.Range(0, (int)Mathf.Pow(10,10)), Mathf.Pow(10,5)));
+			num = (int)(Mathf.Repeat((float)Random.Range(0, (int)Mathf.Pow(10,5)), Mathf.Pow(10,5)));
 			SaveMgr.Instance.SetInt("FinalNumber", num);	
 		}
 		finalNumber = num;

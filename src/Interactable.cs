@@ -12,7 +12,7 @@ public abstract class Interactable : MonoBehaviour {
   protected abstract void Interact();
 
   public virtual void Update() {
-    if (hasAttention == this && InputManager.ActiveDevice.Action3.WasPressed) {
+    if (hasAttention == this && interactable && InputManager.ActiveDevice.Action3.WasPressed) {
       this.Interact();
     }
   }

@@ -38,7 +38,10 @@ public class MeshGenerator : MonoBehaviour {
 		generatedMesh.triangles = triangles.ToArray ();
 		GetComponent<MeshFilter> ().mesh = generatedMesh;
 
-		PolygonCollider2D edgeCollider = gameObject.AddComponent<PolygonCollider2D> ();
+		PolygonCollider2D edgeCollider = GetComponent<PolygonCollider2D> ();
+		if (edgeCollider == null) {
+			edgeCollider = gameObject.AddComponent<PolygonCollider2D> ();
+		}
 		List<Vector2> colliderPoints = new List<Vector2> ();
 		// Collider outline walks the grid perimeter: top edge across every row, then down the last
 		// row, back along the bottom, then up the first row, skipping corners already added.

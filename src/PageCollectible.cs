@@ -22,7 +22,7 @@ public class PageCollectible : MonoBehaviour
     {
         // Already-collected pages are removed at load, so a page can only be picked up once across
         // saves.
-        if (PageManager.Instance.PageCollected(bookName, pageNumber))
+        if (PageManager.Instance != null && PageManager.Instance.PageCollected(bookName, pageNumber))
         {
             Destroy(gameObject);
         }

@@ -165,9 +165,8 @@ public class PageManager : MonoBehaviour {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(allBooks.text);
 
-            // FirstChild must be the root element; a declaration or comment placed first would be
-            // read as the root instead.
-            XmlNode main = doc.FirstChild;			
+            // The root element, after any declaration or comment placed first.
+            XmlNode main = doc.DocumentElement;			
             foreach (XmlNode node in main.ChildNodes) 
             {
                 // Each child needs a "book" attribute; pages are numbered in file order within
@@ -188,7 +187,7 @@ public class PageManager : MonoBehaviour {
             XmlDocument allLogsDoc = new XmlDocument();
             allLogsDoc.LoadXml(allLogs.text);
 
-            XmlNode logs = allLogsDoc.FirstChild;			
+            XmlNode logs = allLogsDoc.DocumentElement;			
             int index = 0;
             foreach (XmlNode node in logs.ChildNodes) 
             {

@@ -48,7 +48,7 @@ public class TokenMgr : MonoBehaviour {
         XmlDocument doc = new XmlDocument();
         doc.LoadXml(tokens.text);
 
-        XmlNode root = doc.FirstChild;
+        XmlNode root = doc.DocumentElement;
         foreach (XmlNode node in root.ChildNodes) {
             string name = node.Attributes["name"].Value;
             string[] lines = node.InnerText.Trim().Split('\n');

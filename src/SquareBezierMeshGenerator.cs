@@ -191,9 +191,9 @@ public class SquareBezierMeshGenerator : MeshGenerator {
 		bezierPoints.Add (tl);
 		UVs.Add (new Vector2 (0, h));
 		bezierPoints.Add (max);
-		UVs.Add (new Vector3 (w, h));
+		UVs.Add (new Vector2 (w, h));
 		bezierPoints.Add (br);
-		UVs.Add (new Vector3 (w, 0));
+		UVs.Add (new Vector2 (w, 0));
 
 
 		savedBezierNormals = normals;
@@ -222,12 +222,11 @@ public class SquareBezierMeshGenerator : MeshGenerator {
 				bezierPoint.y = ahead.y > 0 ? corners [2].y : corners [0].y;
 			}
 		}
-		// Variable names do not match the corners: index 0 is min, 1 top-left, 2 max, 3
-		// bottom-right.
-		Vector2 topRight = (corners [1] - bezierPoint).normalized;
-		Vector2 bottomRight = (corners [2] - bezierPoint).normalized;
-		Vector2 bottomLeft = (corners [3] - bezierPoint).normalized;
-		Vector2 topLeft = (corners [0] - bezierPoint).normalized;
+		// Index 0 is min, 1 top-left, 2 max, 3 bottom-right.
+		Vector2 topLeft = (corners [1] - bezierPoint).normalized;
+		Vector2 topRight = (corners [2] - bezierPoint).normalized;
+		Vector2 bottomRight = (corners [3] - bezierPoint).normalized;
+		Vector2 bottomLeft = (corners [0] - bezierPoint).normalized;
 
 
 		Sides interceptSide = Sides.kBottom;
@@ -235,25 +234,24 @@ public class SquareBezierMeshGenerator : MeshGenerator {
 
 		// Two corner directions nearly opposite (dot below -0.95) means the point lies on the edge
 		// between them; later checks override earlier ones.
-		if (Vector2.Dot (topLeft, topRight) < -.95f) {
+		if (Vector2.Dot (bottomLeft, topLeft) < -.95f) {
 			interceptSide = Sides.kLeft;
-			interceptFacing = Vector2.Dot (bezierNormal, topLeft) > 0 ? Sides.kBottom : Sides.kTop;
+			interceptFacing = Vector2.Dot (bezierNormal, bottomLeft) > 0 ? Sides.kBottom : Sides.kTop;
+		}
+		if (Vector2.Dot (topLeft, topRight) < -.95f) {
+			interceptSide = Sides.kTop;
+			interceptFacing = Vector2.Dot(bezierNormal, topLeft) > 0 ? Sides.kLeft : Sides.kRight;
 		}
 		if (Vector2.Dot (topRight, bottomRight) < -.95f) {
-			interceptSide = Sides.kTop;
-			interceptFacing = Vector2.Dot(bezierNormal, topRight) > 0 ? Sides.kLeft : Sides.kRight;
+			interceptSide = Sides.kRight;
+			interceptFacing = Vector2.Dot(bezierNormal, topRight) > 0 ? Sides.kTop : Sides.kBottom;
 		}
 		if (Vector2.Dot (bottomRight, bottomLeft) < -.95f) {
-			interceptSide = Sides.kRight;
-			interceptFacing = Vector2.Dot(bezierNormal, bottomRight) > 0 ? Sides.kTop : Sides.kBottom;
-		}
-		if (Vector2.Dot (bottomLeft, topLeft) < -.95f) {
 			interceptSide = Sides.kBottom;
-			interceptFacing = Vector2.Dot(bezierNormal, bottomLeft) > 0 ? Sides.kRight : Sides.kLeft;
+			interceptFacing = Vector2.Dot(bezierNormal, bottomRight) > 0 ? Sides.kRight : Sides.kLeft;
 		}
 
-		InterceptInfo info = new InterceptInfo (interceptSide, interceptFacing, t);
-		return info;
+		return new InterceptInfo (interceptSide, interceptFacing, t);
 	}
 
 	[ContextMenu ("Create Mesh")]

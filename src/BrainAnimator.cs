@@ -73,15 +73,14 @@ public class BrainAnimator : MonoBehaviour
     }
 
     void Update() {
-        Vector2 bv = brain.GetVelocity();
-        Vector2 bv2 = ball.GetVelocity();
-        bool grounded = brain.GetGrounded();
+        Vector2 brainVelocity = brain.GetVelocity();
+        Vector2 ballVelocity = ball.GetVelocity();
         bool isOnWall = brain.GetIsOnWall();
         bool isOnBall = brain.GetIsOnBall();
         // Ground and air states are only driven off the ball and outside aiming; the exit-throw
         // animation holds while the head stands still on the ground.
         if (!brain.GetIsOnBall() && !Ball.Instance.IsAiming() && (state != AnimState.kEndThrow
-            || brain.GetState() != BrainState.Grounded || Mathf.Abs(bv.x) >= 0.01f)) {
+            || brain.GetState() != BrainState.Grounded || Mathf.Abs(brainVelocity.x) >= 0.01f)) {
             switch (brain.GetState()) {
                 case BrainState.Jumping:
                     ChangeState(AnimState.kJumping);
@@ -93,7 +92,7 @@ public class BrainAnimator : MonoBehaviour
                     ChangeState(AnimState.kFalling);
                     break;
                 case BrainState.Grounded:
-                    if (Mathf.Abs(bv.x) < 0.01f) {
+                    if (Mathf.Abs(brainVelocity.x) < 0.01f) {
                         ChangeState(AnimState.kIdle);
                     } else {
                         ChangeState(AnimState.kWalking);
@@ -116,9 +115,9 @@ public class BrainAnimator : MonoBehaviour
         // While aiming, the pivot animation is scrubbed to a normalized time taken from the aim,
         // so the frame tracks the aim rather than playing on.
         if (state != AnimState.kStartThrow && Ball.Instance.IsAiming()) {
-            Vector3 ls2 = brain.transform.localScale;
-            ls2.x = -1.7f;
-            brain.transform.localScale = ls2;
+            Vector3 aimScale = brain.transform.localScale;
+            aimScale.x = -1.7f;
+            brain.transform.localScale = aimScale;
             anim.Play("MarbleheadPivotBall", 0, Ball.Instance.GetNormalizedAiming());
         }
 
@@ -126,10 +125,10 @@ public class BrainAnimator : MonoBehaviour
         // On the ball, the ball's speed decides facing with a 0.5 dead zone; off it, the head's
         // speed does with 0.01. The && binds before ||, so the wall check applies only to the
         // off-ball term.
-        if ((isOnBall && bv2.x < -0.5f) || (!isOnBall && bv.x < -0.01f) && isOnWall == false) {
+        if ((isOnBall && ballVelocity.x < -0.5f) || (!isOnBall && brainVelocity.x < -0.01f) && isOnWall == false) {
             ls.x = -1.7f;
             brain.transform.localScale = ls;
-        } else if ((isOnBall && bv2.x > 0.5f) || (!isOnBall && bv.x > 0.01f) && isOnWall == false) {
+        } else if ((isOnBall && ballVelocity.x > 0.5f) || (!isOnBall && brainVelocity.x > 0.01f) && isOnWall == false) {
             ls.x = 1.7f;
             brain.transform.localScale = ls;
         }
@@ -140,7 +139,7 @@ public class BrainAnimator : MonoBehaviour
     /// </summary>
     void ChangeState(AnimState s) {
         if (state == s) return;
-        AnimState tempState = state;
+        AnimState previousState = state;
         state = s;
         switch (state) {
             case AnimState.kIdle:
@@ -155,13 +154,13 @@ public class BrainAnimator : MonoBehaviour
             case AnimState.kFalling:
                 // Going from jump to fall keeps the jump clip playing rather than cutting to the
                 // fall clip.
-                if (tempState != AnimState.kJumping) anim.Play("MarbleheadFall");
+                if (previousState != AnimState.kJumping) anim.Play("MarbleheadFall");
                 break;
             case AnimState.kWall:
                 anim.Play("MarbleheadWallHang");
-                // Faces away from the wall: a wall side of exactly 1 gives a negative x scale, and
+                // Faces away from the wall: a wall on the left side gives a negative x scale, and
                 // any other value gives a positive one.
-                if (brain.GetWallSide() == 1.0f)
+                if (brain.GetWallSide() == HeadController.LEFT_SIDE)
                 {
                     brain.transform.localScale = new Vector3(-1.7f, brain.transform.localScale.y, brain.transform.localScale.z);
                 }

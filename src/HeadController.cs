@@ -135,8 +135,7 @@ public class HeadController : MonoBehaviour {
     Vector2 fixedGroundCheck = groundCheck;
     fixedGroundCheck.x += transform.position.x;
     fixedGroundCheck.y += transform.position.y;
-    bool result = Physics2D.OverlapCircle(fixedGroundCheck, GROUND_CHECK_RADIUS, IGNORE_PLAYER_MASK);
-    return result;
+    return Physics2D.OverlapCircle(fixedGroundCheck, GROUND_CHECK_RADIUS, IGNORE_PLAYER_MASK);
   }
 
   bool CheckOnWall() {
@@ -351,11 +350,11 @@ public class HeadController : MonoBehaviour {
           body.velocity.y + gravity * Time.deltaTime);
     }
 
-    Vector2 temp = body.velocity;
+    Vector2 velocity = body.velocity;
     // Only downward speed is clamped, to terminalVelocity. The upper bound is MAX_WALL_ANGLE
     // (100).
-    temp.y = Mathf.Clamp(body.velocity.y, terminalVelocity, MAX_WALL_ANGLE);
-    body.velocity = temp;
+    velocity.y = Mathf.Clamp(body.velocity.y, terminalVelocity, MAX_WALL_ANGLE);
+    body.velocity = velocity;
   }
 
   void Update() {
@@ -495,7 +494,7 @@ public class HeadController : MonoBehaviour {
     // Using cross product to figure out if the clockwise or counter clockwise
     // angle is the ground angle
     float angle = Vector2.Angle(collision.contacts[0].normal, Vector2.up);
-    Vector3 cross = Vector3.Cross((Vector3) collision.contacts[0].normal,
+    Vector3 cross = Vector3.Cross(collision.contacts[0].normal,
         Vector3.up);
 
     // Normals within 80° of up count as ground, and normals up to 100° count as wall. Anything
@@ -553,5 +552,5 @@ public class HeadController : MonoBehaviour {
       nearBall = false; 
     }
   }
+  #endregion
 }
-#endregion

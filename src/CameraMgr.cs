@@ -40,8 +40,8 @@ public class CameraMgr : MonoBehaviour {
         if (init) return;
         init = true;
         activeBounds = startBounds;
-        cover1 = (GameObject)Instantiate(cameraCover);
-        cover2 = (GameObject)Instantiate(cameraCover);
+        cover1 = Instantiate(cameraCover);
+        cover2 = Instantiate(cameraCover);
         cover1.SetActive(false);
         cover2.SetActive(false);
         // The camera follows the ball when the player rides it, otherwise the head.

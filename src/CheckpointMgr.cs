@@ -42,7 +42,7 @@ public class CheckpointMgr : MonoBehaviour {
             string name = checkpoint.Attributes.GetNamedItem("Name").InnerText;
             string scene = checkpoint.Attributes.GetNamedItem("Scene").InnerText;
             // Any Type other than "major" counts as minor.
-            bool isMajor = checkpoint.Attributes.GetNamedItem("Type").InnerText == "major" ? true : false;
+            bool isMajor = checkpoint.Attributes.GetNamedItem("Type").InnerText == "major";
             bool discovered = SaveMgr.Instance.GetBool(name + "_discovered", false);
             checkpoints.Add(new CheckpointData(name, scene, isMajor, discovered));
         }

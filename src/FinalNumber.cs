@@ -19,15 +19,15 @@ public class FinalNumber : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		int num = SaveMgr.Instance.GetInt("FinalNumber", -1);
-		if (num == -1) {
+		int number = SaveMgr.Instance.GetInt("FinalNumber", -1);
+		if (number == -1) {
 			// Mathf.Repeat of a random value below 10^5 by 10^5 keeps the number in 0–99999, so
 			// it has five digits with leading zeros allowed. It is saved once and reused, and -1
 			// marks that nothing is saved yet.
-			num = (int)(Mathf.Repeat((float)Random.Range(0, (int)Mathf.Pow(10,5)), Mathf.Pow(10,5)));
-			SaveMgr.Instance.SetInt("FinalNumber", num);	
+			number = (int)(Mathf.Repeat(Random.Range(0, (int)Mathf.Pow(10,5)), Mathf.Pow(10,5)));
+			SaveMgr.Instance.SetInt("FinalNumber", number);	
 		}
-		finalNumber = num;
+		finalNumber = number;
 	}
 
 	public int getDigit(int index) {

@@ -110,7 +110,7 @@ public class NPC : Interactable
         stopWalking();
         state = NPCState.talking;
 
-        currSpeech = Instantiate(speechBubble, transform.position + aboveHeadOffset, Quaternion.identity) as SpeechBubble;
+        currSpeech = Instantiate(speechBubble, transform.position + aboveHeadOffset, Quaternion.identity);
         currSpeech.transform.SetParent(transform);
         currSpeech.words = GetWords();
         currSpeech.SetUnderstandable(npcType);

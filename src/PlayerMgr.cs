@@ -59,9 +59,7 @@ public class PlayerMgr : MonoBehaviour
     /// </summary>
     private void OnActiveControllerChange(InControl.InputDevice device)
     {
-        string name = device.Name.ToLower();
-
-        switch (name)
+        switch (device.Name.ToLower())
         {
             case "keyboard": controlIcon.sprite = interactIcons[0]; break;
             case "xbox 360 controller": controlIcon.sprite = interactIcons[1]; break;

@@ -44,8 +44,7 @@ class PowerupManager : MonoBehaviour
 
     public bool Enabled(string powerupName)
     {
-        bool enabled = SaveMgr.Instance.GetBool(powerupName, false);
-        return enabled;
+        return SaveMgr.Instance.GetBool(powerupName, false);
     }
 
     [ContextMenu("Reset All")]

@@ -134,9 +134,8 @@ public class SpeechBubble : MonoBehaviour
     {
         // The bubble also reads input from the new device from now on.
         this.inputDevice = device;
-        string name = device.Name.ToLower();
 
-        switch (name)
+        switch (device.Name.ToLower())
         {
             case "keyboard": controlIcon.sprite = PlayerMgr.Instance.interactIcons[0]; break;
             case "xbox 360 controller": controlIcon.sprite = PlayerMgr.Instance.interactIcons[1]; break;

@@ -39,7 +39,7 @@ public class SquareMeshGenerator : MeshGenerator {
 			for (int y = 0; y < height; y++) {
 				vertices.Add (new Vector3(x * meshVertexDistance + min.x, y * meshVertexDistance + min.y));
 				meshNormals.Add (Vector3.back);
-				float v = (float) y;
+				float v = y;
 				// With no0V the bottom row gets v of 0.02 instead of 0 before scaling.
 				Vector2 UV = new Vector2(x, no0V && v == 0 ? .02f : v) * meshVertexDistance * UVScale;
 				UV.y += vOffset;

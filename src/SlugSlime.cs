@@ -3,7 +3,7 @@ using UnityEngine;
 public class SlugSlime : MonoBehaviour
 {
     private float angleToGround;
-    private Vector3 col3d;
+    private Vector3 groundNormal;
 
     private RaycastHit2D rayHit;
 
@@ -31,11 +31,11 @@ public class SlugSlime : MonoBehaviour
         if (hit)
         {
             rayHit = hit;
-            col3d = hit.normal;
+            groundNormal = hit.normal;
             // Vector2.Angle only gives 0–180; the sign of cross.z picks the side. A normal
             // pointing right gives 270, and flat ground gives 360, which counts the same as 0.
-            Vector3 cross = Vector3.Cross(col3d, Vector3.up);
-            float angle = Vector2.Angle(col3d, Vector2.up);
+            Vector3 cross = Vector3.Cross(groundNormal, Vector3.up);
+            float angle = Vector2.Angle(groundNormal, Vector2.up);
 
             if (cross.z >= 0)
                 angle = 360 - angle;
@@ -56,7 +56,7 @@ public class SlugSlime : MonoBehaviour
 
     public Vector3 GetNormal()
     {
-        return col3d;
+        return groundNormal;
     }
 
     public RaycastHit2D GetHit()

@@ -11,18 +11,17 @@ class Solution
     static void Main(string[] args)
     {
         int n = int.Parse(Console.ReadLine());
-        string[] information = Console.ReadLine().Split(' ');
-        int[] arrObj = new int[n];
+        string[] fields = Console.ReadLine().Split(' ');
+        int[] numbers = new int[n];
         for (int i = 0; i < n; i++)
         {
-            int temp = int.Parse(information[i]);
-            arrObj[i] = temp;
+            numbers[i] = int.Parse(fields[i]);
         }
         compareCounter = 0;
         // silly_sort tries orderings with factorial cost, so it runs only for n below 10.
         if (n < 10)
         {
-            int[] temp = (int[])arrObj.Clone();
+            int[] temp = (int[])numbers.Clone();
 			silly_sort(temp);
             Console.WriteLine(compareCounter);
         }
@@ -35,7 +34,7 @@ class Solution
         // bubble_sort is quadratic, so it runs only up to 100000 items.
         if (n < 100001)
         {
-            int[] temp = (int[])arrObj.Clone();
+            int[] temp = (int[])numbers.Clone();
 			bubble_sort(temp);
             Console.WriteLine(compareCounter);
         }
@@ -44,7 +43,7 @@ class Solution
             Console.WriteLine(-1);
         }
         compareCounter = 0;
-        int[] merge = (int[])arrObj.Clone();
+        int[] merge = (int[])numbers.Clone();
 		merge_sort(merge);
         Console.WriteLine(compareCounter);
     }
@@ -94,19 +93,18 @@ class Solution
     {
         while (true)
         {
-            // done means a swap happened. Each pass costs n-1 comparisons; already sorted input
-            // stops after one pass.
-            bool done = false;
+            // Each pass costs n-1 comparisons; already sorted input stops after one pass.
+            bool swapped = false;
             for (int i = 0; i < array.Length - 1; i++)
             {
                 compareCounter++;
                 if (array[i] > array[i + 1])
                 {
                     swap(array, i, i + 1);
-                    done = true;
+                    swapped = true;
                 }
             }
-            if (!done)
+            if (!swapped)
             {
                 return array;
             }

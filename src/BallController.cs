@@ -439,7 +439,7 @@ public class BallController : MonoBehaviour
             boostTimeRemaining -= Time.deltaTime;
 
             // More than 0.2 s in the air cuts the boost short; the cooldown still runs in full.
-            if(getAirTime() > 0.2f)
+            if(getAirTime() > AIR_TIME_THRESHOLD)
             {
                 boosting = false;
                 yield break;

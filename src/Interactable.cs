@@ -33,9 +33,9 @@ public abstract class Interactable : MonoBehaviour {
     }
   }
   protected virtual void OnTriggerExit2D(Collider2D other) {
-    // Attention is released only if the player left and this box collider no longer touches layer
-    // 10.
-    if (Utl.IsPlayer(other.gameObject) && !GetComponent<BoxCollider2D>().IsTouchingLayers(1 << 10)
+    // Attention is released only if the player left and this box collider no longer touches the
+    // player layer.
+    if (Utl.IsPlayer(other.gameObject) && !GetComponent<BoxCollider2D>().IsTouchingLayers(1 << Utl.PLAYER_LAYER)
       && hasAttention == this) {
       hasAttention = null;
       this.loseAttention();

@@ -9,7 +9,7 @@ public static class Utl {
     /// <summary>
     /// Layer of the player's objects
     /// </summary>
-    const int PLAYER_LAYER = 10;
+    public const int PLAYER_LAYER = 10;
 
     public static bool IsPlayer(GameObject obj) {
         return obj.layer == PLAYER_LAYER;

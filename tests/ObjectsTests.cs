@@ -45,7 +45,7 @@ public class ObjectsTests
     static float X(Component c) { return c.transform.position.x; }
 
     [Fact]
-    public void Job16_NpcsLive()
+    public void NpcsLive()
     {
         World.Start();
         NPC npc = null; BurrowerNPC burrower = null; SlugNPC slug = null; NesterHoverNPC bird = null;
@@ -188,7 +188,7 @@ public class ObjectsTests
     }
 
     [Fact]
-    public void Job18_DoorOpensAndCloses()
+    public void DoorOpensAndCloses()
     {
         World.Start();
         GameObject door = null;
@@ -212,7 +212,7 @@ public class ObjectsTests
     }
 
     [Fact]
-    public void Job19_CrusherDescendsPausesRetracts()
+    public void CrusherDescendsPausesRetracts()
     {
         World.Start();
         Crusher c = null;
@@ -258,7 +258,7 @@ public class ObjectsTests
     static Vector2 V(float x, float y) { return new Vector2(x, y); }
 
     [Fact]
-    public void Job20_MeshGenerators()
+    public void MeshGenerators()
     {
         World.Start();
         SquareMeshGenerator grid = null; SquareBezierMeshGenerator cut = null; MeshGenerator sample = null;
@@ -328,7 +328,7 @@ public class ObjectsTests
     }
 
     [Fact]
-    public void Job21_CutsceneTrigger()
+    public void CutsceneTrigger()
     {
         World.Start();
         RuntimeAnimatorController controller = new RuntimeAnimatorController();
@@ -368,7 +368,7 @@ public class ObjectsTests
     }
 
     [Fact]
-    public void Job22_KeyboardDrivesControlsAndIcons()
+    public void KeyboardDrivesControlsAndIcons()
     {
         World.Start();
         ControlTips tips = null;
@@ -404,7 +404,7 @@ public class ObjectsTests
     }
 
     [Fact]
-    public void Job24_ClothingColour()
+    public void ClothingColour()
     {
         World.Start();
         ClothingColor clothes = null;

@@ -31,7 +31,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job02_WalkJumpLand()
+    public void WalkJumpLand()
     {
         World.Start();
         World.Press(KeyCode.Z);
@@ -77,7 +77,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job03_WallGrabSlideJump()
+    public void WallGrabSlideJump()
     {
         StartWalking();
         // the tutorial wall stands at x = 40
@@ -115,7 +115,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job04_HoverSlowFallSideways()
+    public void HoverSlowFallSideways()
     {
         StartWalking("Hover");
         World.Hold(8, KeyCode.Space);
@@ -136,7 +136,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job05_RideAndRollTheBall()
+    public void RideAndRollTheBall()
     {
         World.Start();
         World.Hold(100, KeyCode.LeftArrow);
@@ -163,7 +163,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job06_BoostBreaksAWallAndTheBreakIsSaved()
+    public void BoostBreaksAWallAndTheBreakIsSaved()
     {
         World.Start();
         PowerupManager.Instance.EnablePowerup("Boost");
@@ -202,7 +202,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job07_MagnetClingsAndMovesAlongASurface()
+    public void MagnetClingsAndMovesAlongASurface()
     {
         World.Start();
         PowerupManager.Instance.EnablePowerup("Magnet");
@@ -242,7 +242,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job08_GetOffGetOnAndRecall()
+    public void GetOffGetOnAndRecall()
     {
         World.Start();
         PowerupManager.Instance.EnablePowerup("Throw");
@@ -271,7 +271,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job09_AimThrowLandWherePreviewed()
+    public void AimThrowLandWherePreviewed()
     {
         World.Start();
         PowerupManager.Instance.EnablePowerup("Throw");

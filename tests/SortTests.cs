@@ -26,7 +26,7 @@ public class SortTests
     }
 
     [Fact]
-    public void Job01_SortCounts()
+    public void SortCounts()
     {
         // silly sort tries 3 first (2 checks inside, 1 on the whole), then 1 (2 inside, 2 on the
         // whole); bubble sort makes two passes of two; merge sort 1 + 2.

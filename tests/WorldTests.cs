@@ -75,7 +75,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job10_PowerupPickup()
+    public void PowerupPickup()
     {
         World.Start();
         World.Hold(83, KeyCode.RightArrow);
@@ -95,7 +95,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job11_Pages()
+    public void Pages()
     {
         World.Start();
         World.Load("discover", () =>
@@ -126,7 +126,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job12_Checkpoints()
+    public void Checkpoints()
     {
         StartWithSave(s => s.SetBool("forest_checkpoint_discovered", true));
         Put(34);
@@ -162,7 +162,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job13_Reset()
+    public void Reset()
     {
         World.Start();
         AudioSource sfx = null;
@@ -193,7 +193,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job14_Camera()
+    public void CameraZones()
     {
         World.Start();
         World.Load("cams", () =>
@@ -235,7 +235,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job15_TalkToNpc()
+    public void TalkToNpc()
     {
         World.Start();
         SpriteRenderer icon = PlayerMgr.Instance.GetComponent<SpriteRenderer>();
@@ -272,7 +272,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job17_ChiefsTellDigits()
+    public void ChiefsTellDigits()
     {
         StartWithSave(s => s.SetInt("FinalNumber", 98765));
         World.Load("chiefs", () =>
@@ -293,7 +293,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job23_CheatCollectsAll()
+    public void CheatCollectsAll()
     {
         World.Start();
         World.Press(KeyCode.Keypad9);

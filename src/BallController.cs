@@ -206,17 +206,7 @@ public class BallController : MonoBehaviour
                 // pull together.
                 if(!hit || !inputDevice.LeftBumper.IsPressed) {
                     Debug.Log ("magnet end!");
-                    PlayerMgr.Instance.ReportAction(PlayerAction.kMagnetEnd);
-
-                    SetGravity();
-
-                    magnetForce.force = Vector2.zero;
-                    Ball.Instance.SetState(BallState.Normal);
-
-                    if(magnetParticles.isPlaying) {
-                        magnetEmit.enabled = false;
-                        magnetParticles.Stop();
-                    }
+                    EndMagnet();
                 }
             }
         }
@@ -227,17 +217,7 @@ public class BallController : MonoBehaviour
 
             // The magnet lets go as it does when the bumper is released: gravity back, no pull.
             if(Ball.Instance.GetState() == BallState.Magnetized) {
-                PlayerMgr.Instance.ReportAction(PlayerAction.kMagnetEnd);
-
-                SetGravity();
-
-                magnetForce.force = Vector2.zero;
-                Ball.Instance.SetState(BallState.Normal);
-
-                if(magnetParticles.isPlaying) {
-                    magnetEmit.enabled = false;
-                    magnetParticles.Stop();
-                }
+                EndMagnet();
             }
         }
 
@@ -317,6 +297,23 @@ public class BallController : MonoBehaviour
                 velocity.x = Mathf.Clamp(rigidbody.velocity.x, -maxSpeed, maxSpeed);
                 rigidbody.velocity = velocity;
             }
+        }
+    }
+
+    /// <summary>
+    /// Lets go of the magnetic surface: gravity back, no pull, particles off
+    /// </summary>
+    private void EndMagnet() {
+        PlayerMgr.Instance.ReportAction(PlayerAction.kMagnetEnd);
+
+        SetGravity();
+
+        magnetForce.force = Vector2.zero;
+        Ball.Instance.SetState(BallState.Normal);
+
+        if(magnetParticles.isPlaying) {
+            magnetEmit.enabled = false;
+            magnetParticles.Stop();
         }
     }
 
